@@ -17,6 +17,8 @@ public class AdsManager : MonoBehaviour
     private bool isShowingBanner = false;
 
     public const string gameID = "YOUR_UNITY_ADS_GAME_ID";
+    public const string bannerID = "YOUR_ADMOB_BANNER_ID";
+    public const string interstitialID = "YOUR_ADMOB_INTERSTITIAL_ID";
     private BannerView _bannerView;
 
     public int AdBannerHeight;
@@ -46,12 +48,30 @@ public class AdsManager : MonoBehaviour
         Advertisement.Initialize(gameID, false);
     }
 
+    /// <summary>
+    /// Shows the interstitial loaded during gameplay, or else a skippable video once one is ready.
+    /// </summary>
     public void ShowVideoInterstitialAd()
     {
+        if (interstitial != null && interstitial.IsLoaded())
+        {
+            interstitial.Show();
+        }
+        else
+        {
+            StartCoroutine(WaitVideoInterstitialAd());
+        }
     }
 
     public void LoadInterstitialAd()
     {
+        if (interstitial != null)
+        {
+            interstitial.Destroy();
+        }
+        interstitial = new InterstitialAd(interstitialID);
+        interstitial.OnAdClosed += DestroyInterstitial;
+        interstitial.LoadAd(new AdRequest.Builder().Build());
     }
 
     System.Collections.IEnumerator WaitVideoInterstitialAd()
@@ -66,10 +86,29 @@ public class AdsManager : MonoBehaviour
 
     void DestroyInterstitial(object sender, EventArgs args)
     {
+        interstitial.Destroy();
+        interstitial = null;
     }
 
+    /// <summary>
+    /// Shows the network banner and the in-house banners, then fits the camera above them. Premium
+    /// members see no banner.
+    /// </summary>
     public void ShowBannerAd()
     {
+        if (DataManager.activeUser.premiumMember || isShowingBanner)
+        {
+            return;
+        }
+        if (_bannerView == null)
+        {
+            _bannerView = new BannerView(bannerID, AdSize.SmartBanner, AdPosition.Bottom);
+            _bannerView.LoadAd(new AdRequest.Builder().Build());
+        }
+        _bannerView.Show();
+        AdsBannerManager.Instance.ShowBanner();
+        isShowingBanner = true;
+        ResizeCameraForBanner(6.43f);
     }
 
     /// <summary>
@@ -185,12 +224,31 @@ public class AdsManager : MonoBehaviour
     }
 
 
-    public void ShowRewardedAd(System.Action Finish, System.Action Skipped, System.Action Failed)
+    public void ShowRewardedAd(System.Action Finish, System.Action Skipped = null, System.Action Failed = null)
     {
+        ShowAd("rewardedVideo", Finish, Skipped, Failed);
     }
 
     public void ShowVideoAd(System.Action Finish = null, System.Action Skipped = null, System.Action Failed = null)
     {
+        ShowAd("skippableVideo", Finish, Skipped, Failed);
+    }
+
+    /// <summary>
+    /// The result reaches the callbacks through HandleShowResult. Premium members get the
+    /// Finished result without a video.
+    /// </summary>
+    void ShowAd(string placementId, System.Action Finish, System.Action Skipped, System.Action Failed)
+    {
+        FinishCallback = () => Finish?.Invoke();
+        SkippedCallback = () => Skipped?.Invoke();
+        FailedCallback = () => Failed?.Invoke();
+        if (DataManager.activeUser.premiumMember)
+        {
+            HandleShowResult(ShowResult.Finished);
+            return;
+        }
+        Advertisement.Show(placementId, new ShowOptions { resultCallback = HandleShowResult });
     }
 
 

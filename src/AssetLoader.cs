@@ -23,7 +23,7 @@ public class AssetLoader : MonoBehaviour
     /// Returns every asset of the bundle, plus every asset of its dependency bundles when
     /// loadDependencies is true. Bundles already loaded are reused rather than loaded again.
     /// </summary>
-    public static  async Task<List<UnityEngine.Object>> LoadAssetObjectsAsync(string bundleName, bool loadDependencies)
+    public static  async Task<List<UnityEngine.Object>> LoadAssetObjectsAsync(string bundleName, bool loadDependencies = true)
     {
         string folderName = "AssetBundles";
 
@@ -57,8 +57,8 @@ public class AssetLoader : MonoBehaviour
         {
             // The manifest bundle is named after the build output folder, here "AssetBundles".
             myLoadedAssetBundle = await AssetBundle.LoadFromFileAsync(Path.Combine(folderPath, bundleName));
-            // load the manifest
-            myLoadedassetBundleManifest = await AssetBundle.LoadFromFileAsync(Path.Combine(folderPath, bundleManifestPath));
+            // load the manifest, or reuse it when an earlier load left it loaded
+            myLoadedassetBundleManifest = loadedAssetBundles.FirstOrDefault(x => x.name == bundleManifestPath) ?? await AssetBundle.LoadFromFileAsync(Path.Combine(folderPath, bundleManifestPath));
         }
 
         

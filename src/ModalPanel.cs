@@ -49,9 +49,11 @@ public class ModalPanel : MonoBehaviour
     /// buttons as the previous call set them. IconPic is shown only when IconActive is true.
     /// </summary>
     public void MessageBox(Sprite IconPic,string Title, string Question,
-        UnityAction YesEvent, UnityAction NoEvent, UnityAction CancelEvent,
-        UnityAction OkEvent, bool IconActive, string MessageType)
+        UnityAction YesEvent = null, UnityAction NoEvent = null, UnityAction CancelEvent = null,
+        UnityAction OkEvent = null, bool IconActive = false, string MessageType = null)
     {
+        // Calls without a type ask Yes/No when they pass a Yes action, and are plain notices otherwise.
+        MessageType = MessageType ?? (YesEvent == null ? "Ok" : "YesNo");
         ModalPanelObject.SetActive(true);
         TheSoundManager.Instance.PlaySfx("Menu3A");
         // Grows the first child from 0 to 1 over 0.3 seconds. Estimated time keeps it animating

@@ -36,6 +36,11 @@ public class Tutorial : MonoBehaviour
         }
     }
 
+    public void ShowTutorial()
+    {
+        ShowTutorial(delay);
+    }
+
     public void ShowTutorial(float delayTime)
     {
         // A TutorialCode already in the user's list means this tutorial was seen. A State tutorial

@@ -1,0 +1,49 @@
+// What the example prints: the screen's state as "key: value" lines (active texts and buttons,
+// sprite names of active images and sprite renderers, open windows, the player, ads, camera).
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static class Snapshot
+{
+    public static SortedDictionary<string, string> Take()
+    {
+        var lines = new SortedDictionary<string, string>();
+        void Put(string key, string value)
+        {
+            if (!string.IsNullOrEmpty(value)) lines[key] = value.Replace("\n", " | ");
+        }
+        Put("scene", SceneManager.GetActiveScene().name + " (" + GameManager.gameState + (GameController.Instance != null ? ", " + GameController.Instance.gameplayState : "") + ")");
+        var user = DataManager.activeUser;
+        if (user != null)
+            Put("player", "coins " + user.money + ", gems " + user.premiumMoney + ", energy " + user.energy + ", newest stage " + (user.latestUnlockStageID + 1) + (NetworkManager.THIS != null && NetworkManager.THIS.IsLoggedIn ? ", logged in" : ", logged out"));
+        Put("windows", string.Join(", ", Object.FindObjectsOfType<WindowElement>().Select(w => w.name)));
+        Put("buttons", string.Join(", ", Object.FindObjectsOfType<Button>().Where(b => b.IsInteractable() && Visible(b.gameObject) && b.GetComponent<Stage>() == null).Select(b => b.name).Distinct()));
+        foreach (var text in Object.FindObjectsOfType<Text>())
+            if (Visible(text.gameObject) && text.GetComponentInParent<Stage>() == null && text.transform.parent?.GetComponent<Button>() == null)
+                Put("text " + text.name, text.text);
+        foreach (var image in Object.FindObjectsOfType<Image>())
+            if (image.sprite != null && image.sprite.name != "Button" && Visible(image.gameObject))
+                Put("image " + image.name, image.sprite.name);
+        foreach (var sprite in Object.FindObjectsOfType<SpriteRenderer>())
+            if (sprite.sprite != null && sprite.GetComponent<Stage>() == null && sprite.GetComponentInParent<Stage>() == null)
+                Put("sprite " + sprite.name, sprite.sprite.name);
+        var stages = Object.FindObjectsOfType<Stage>();
+        Put("map", string.Join(", ", stages.Where(s => s.stageId <= (user?.latestUnlockStageID ?? 0) + 1)
+            .Select(s => s.name + (s.isLock ? " locked" : " unlocked, " + s.Stars.Count(x => x.activeSelf) + " stars"))));
+        var banners = Object.FindObjectsOfType<AdsBanner>().Where(b => b.GetComponent<Button>() != null).Select(b => b.name);
+        Put("ads banner", string.Join(", ", banners));
+        if (UnityEngine.Camera.main != null) Put("camera viewport", UnityEngine.Camera.main.rect.ToString());
+        Put("gui", string.Join(", ", Host.GuiLabels));
+        Put("opened url", Host.OpenedUrls.LastOrDefault());
+        return lines;
+    }
+
+    static bool Visible(GameObject go)
+    {
+        var scale = go.transform.lossyScale;
+        return go.activeInHierarchy && scale.x != 0 && scale.y != 0;
+    }
+}

@@ -1,0 +1,98 @@
+// Stand-in for Google Mobile Ads (not its code): no ad service here. Ads load at once; a banner
+// is shown once loaded unless hidden and reports the height an adaptive banner takes on this
+// screen; a shown interstitial closes at once and must be loaded again.
+using System;
+using UnityEngine;
+
+namespace GoogleMobileAds.Api
+{
+    public enum AdPosition { Top, Bottom }
+
+    public sealed class AdSize
+    {
+        /// <summary>The height in dp; 0 for the smart banner, which picks it from the screen.</summary>
+        readonly int height;
+
+        AdSize(int height) { this.height = height; }
+
+        public static readonly AdSize Banner = new AdSize(50);
+        public static readonly AdSize SmartBanner = new AdSize(0);
+
+        /// <summary>Screens up to 400 dp high get 32 dp, up to 720 dp 50 dp, taller ones 90 dp.</summary>
+        internal float HeightInDp()
+        {
+            if (height > 0) return height;
+            float screenDp = Screen.height * 160f / Screen.dpi;
+            return screenDp <= 400 ? 32 : screenDp <= 720 ? 50 : 90;
+        }
+    }
+
+    public class AdRequest
+    {
+        AdRequest() { }
+
+        public class Builder
+        {
+            public AdRequest Build() => new AdRequest();
+        }
+    }
+
+    public class BannerView
+    {
+        readonly AdSize size;
+        bool visible = true;
+
+        public BannerView(string adUnitId, AdSize adSize, AdPosition position) { size = adSize; }
+
+        public bool IsLoaded { get; private set; }
+        public bool IsDestroyed { get; private set; }
+        public bool IsShown => IsLoaded && visible && !IsDestroyed;
+
+        public void LoadAd(AdRequest request)
+        {
+            if (!IsDestroyed) IsLoaded = true;
+        }
+
+        public void Show() => visible = true;
+
+        public void Hide() => visible = false;
+
+        public void Destroy()
+        {
+            IsDestroyed = true;
+            IsLoaded = false;
+        }
+
+        public float GetHeightInPixels() => size.HeightInDp() * Screen.dpi / 160f;
+    }
+
+    public class InterstitialAd
+    {
+        bool loaded, destroyed;
+
+        public InterstitialAd(string adUnitId) { }
+
+        public event EventHandler<EventArgs> OnAdClosed;
+
+        public void LoadAd(AdRequest request)
+        {
+            if (!destroyed) loaded = true;
+        }
+
+        public bool IsLoaded() => loaded;
+
+        /// <summary>Shows a loaded ad, which the player closes at once; it is used up.</summary>
+        public void Show()
+        {
+            if (!loaded) return;
+            loaded = false;
+            OnAdClosed?.Invoke(this, EventArgs.Empty);
+        }
+
+        public void Destroy()
+        {
+            destroyed = true;
+            loaded = false;
+        }
+    }
+}
