@@ -247,6 +247,23 @@ public static partial class Scenes
 
     static void Map(HomeManager home)
     {
+        // The cards start before the player marker moves, so a newly unlocked stage's card pops up.
+        var cards = Obj("Customer Cards");
+        int[] cardStages = { 0, 1, 4 };
+        for (int i = 0; i < cardStages.Length; i++)
+        {
+            var card = Obj("Customer Card " + (i + 1), cards);
+            card.transform.localPosition = new Vector3(-4, 3 * cardStages[i], 0);
+            card.Add<SpriteRenderer>();
+            var description = card.Add<CustomerDescription>();
+            description.UnlockedStageId = cardStages[i];
+            description.LockedSprite = S("Customer - Locked");
+            description.UnlockedSprite = S("Customer " + (i + 1));
+            Obj("Card Button", card).Add<Button>().onClick.AddPersistentListener(description, "ShowDescription");
+            description.DescriptionPanel = UI("Customer Description " + (i + 1), card, 0, 2, 300, 200);
+            description.DescriptionPanel.transform.localScale = Vector3.zero;
+            Label("Customer Description Text", description.DescriptionPanel, "Customer " + (i + 1) + " likes meatballs");
+        }
         var map = Obj("Map");
         var position = map.Add<PlayerPosition>();
         var tiles = new List<GameObject>();
@@ -268,21 +285,6 @@ public static partial class Scenes
         position.Player = Obj("Player", map);
         position.Player.transform.localPosition = new Vector3(1.5f, 0, 0);
         position.Player.Add<SpriteRenderer>().sprite = S("Player");
-        int[] cardStages = { 0, 1, 4 };
-        for (int i = 0; i < cardStages.Length; i++)
-        {
-            var card = Obj("Customer Card " + (i + 1), map);
-            card.transform.localPosition = new Vector3(-4, 3 * cardStages[i], 0);
-            card.Add<SpriteRenderer>();
-            var description = card.Add<CustomerDescription>();
-            description.UnlockedStageId = cardStages[i];
-            description.LockedSprite = S("Customer - Locked");
-            description.UnlockedSprite = S("Customer " + (i + 1));
-            Obj("Card Button", card).Add<Button>().onClick.AddPersistentListener(description, "ShowDescription");
-            description.DescriptionPanel = UI("Customer Description " + (i + 1), card, 0, 2, 300, 200);
-            description.DescriptionPanel.transform.localScale = Vector3.zero;
-            Label("Customer Description Text", description.DescriptionPanel, "Customer " + (i + 1) + " likes meatballs");
-        }
         var recorder = Obj("Aspect Recorder").Add<AspectRatioSetter>();
         recorder.aspectRatioData = aspectRatioSetting;
         recorder.items = new List<GameObject> { position.Player };

@@ -23,13 +23,13 @@ public static class Snapshot
         Put("buttons", string.Join(", ", Object.FindObjectsOfType<Button>().Where(b => b.IsInteractable() && Visible(b.gameObject) && b.GetComponent<Stage>() == null).Select(b => b.name).Distinct()));
         foreach (var text in Object.FindObjectsOfType<Text>())
             if (Visible(text.gameObject) && text.GetComponentInParent<Stage>() == null && text.transform.parent?.GetComponent<Button>() == null)
-                Put("text " + text.name, text.text);
+                Put("text " + Key(text.gameObject), text.text);
         foreach (var image in Object.FindObjectsOfType<Image>())
             if (image.sprite != null && image.sprite.name != "Button" && Visible(image.gameObject))
-                Put("image " + image.name, image.sprite.name);
+                Put("image " + Key(image.gameObject), image.sprite.name);
         foreach (var sprite in Object.FindObjectsOfType<SpriteRenderer>())
             if (sprite.sprite != null && sprite.GetComponent<Stage>() == null && sprite.GetComponentInParent<Stage>() == null)
-                Put("sprite " + sprite.name, sprite.sprite.name);
+                Put("sprite " + Key(sprite.gameObject), sprite.sprite.name);
         var stages = Object.FindObjectsOfType<Stage>();
         Put("map", string.Join(", ", stages.Where(s => s.stageId <= (user?.latestUnlockStageID ?? 0) + 1)
             .Select(s => s.name + (s.isLock ? " locked" : " unlocked, " + s.Stars.Count(x => x.activeSelf) + " stars"))));
@@ -39,6 +39,14 @@ public static class Snapshot
         Put("gui", string.Join(", ", Host.GuiLabels));
         Put("opened url", Host.OpenedUrls.LastOrDefault());
         return lines;
+    }
+
+    /// <summary>The name, behind its parent's for the names repeated in a scene (slot parts, customer parts).</summary>
+    static string Key(GameObject go)
+    {
+        var parent = go.transform.parent;
+        bool repeated = Object.FindObjectsOfType<Transform>().Count(t => t.name == go.name) > 1;
+        return repeated && parent != null ? parent.name + "/" + go.name : go.name;
     }
 
     static bool Visible(GameObject go)

@@ -214,7 +214,8 @@ public class GameController : MonoBehaviour
                         {
                             for (int i = 0; i < randAmount; i++)
                             {
-                                if (currentCustomerList.Count > 0)
+                                // Customers served while walking in have already left the list.
+                                if (i < currentCustomerList.Count)
                                 {
                                     currentCustomerList[i].transform.parent = customerListArea.transform.GetChild(1);
                                 }

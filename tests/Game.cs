@@ -12,13 +12,61 @@ public static class Game
         return folder;
     }
 
-    /// <summary>Starts scene 0 on the folder and runs until Home is up.</summary>
-    public static void Start(string save, int width = 1080, int height = 1920)
+    /// <summary>
+    /// Starts scene 0 on the folder and runs until Home is up; prepare sees the player before Home
+    /// loads (seen lists the tutorials marked done).
+    /// </summary>
+    public static void Start(string save, int width = 1080, int height = 1920, Action<User> prepare = null, params string[] seen)
     {
         Host.Reset(save);
         Host.SetScreen(width, height);
         Scenes.Register();
         Host.Start();
+        Host.Step();
+        DataManager.activeUser.TutorialList.AddRange(seen);
+        prepare?.Invoke(DataManager.activeUser);
         Host.Wait(1f);
+    }
+
+    /// <summary>A new player past the tutorials and the title screen, on Home.</summary>
+    public static void StartOnHome(Action<User> prepare = null)
+    {
+        Start(NewSave(), prepare: prepare, seen: new[] { "Home Tutorial", "Gameplay Tutorial", "Ice Tutorial", "How To Play" });
+        Host.Click("Play Button");
+        Host.Wait(1f);
+    }
+}
+
+public static class Play
+{
+    /// <summary>From Home: the stage's detail, then Play; runs until the round has started.</summary>
+    public static void EnterStage(int stageId)
+    {
+        var home = UnityEngine.Object.FindObjectOfType<HomeManager>();
+        var tile = System.Linq.Enumerable.First(UnityEngine.Object.FindObjectsOfType<Stage>(), s => s.stageId == stageId);
+        home.ShowDetail(tile);
+        Host.Wait(0.5f);
+        Host.Click("Play Stage Button");
+        Host.Wait(1f);
+    }
+
+    /// <summary>Taps what the selected customer still needs, shuffling when the board lacks it.</summary>
+    public static bool ServeCurrent(float timeout = 20f)
+    {
+        var gc = GameController.Instance;
+        for (float t = 0; t < timeout; t += Host.FrameTime)
+        {
+            if (gc.gameplayState != GameController.GameplayState.SELLING || gc.currentCustomerList.Count == 0) { Host.Step(); continue; }
+            var needs = gc.ingEachCustomerList[gc.currentCustIndex];
+            var need = System.Linq.Enumerable.FirstOrDefault(needs, d => System.Linq.Enumerable.First(d.Values) > 0);
+            if (need == null) return true;
+            var model = System.Linq.Enumerable.First(need.Keys);
+            var slot = System.Linq.Enumerable.FirstOrDefault(gc.ingredientList, s => s.GetComponent<Ingredient>().ingredientData == model && s.GetComponent<BoxCollider2D>().enabled);
+            if (slot == null) gc.ShuffleIngredient();
+            else Host.Touch(slot);
+            Host.Wait(0.4f);
+            if (!gc.currentCustomerList.Contains(gc.choosenCustomer?.gameObject)) return true;
+        }
+        return false;
     }
 }

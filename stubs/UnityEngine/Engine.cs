@@ -261,7 +261,7 @@ namespace UnityEngine
             for (Type t = type; t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+                    if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                     if (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) yield return f;
                 }
         }
@@ -293,7 +293,7 @@ namespace UnityEngine
                 return list;
             }
             if (type.IsValueType) return value;
-            if (type.IsSerializable && !(value is IDictionary))
+            if ((type.Attributes & TypeAttributes.Serializable) != 0 && !(value is IDictionary))
             {
                 object copy = Activator.CreateInstance(type, true);
                 CopyFields(value, copy, map);
