@@ -53,11 +53,7 @@ public static partial class Scenes
         Btn("Restart Button", pause, 0, 150, controller, "PauseGameConfirmation", "Restart");
         Btn("Pause Share Button", pause, 200, 150, controller, "PauseGameConfirmation", "Share");
         foreach (var (name, y) in new[] { ("Music Toggle", 0f), ("Sfx Toggle", -120f) })
-        {
-            var toggle = UI(name, pause, 0, y, 300, 100, tag: "SettingUI");
-            Btn("Background", toggle, 0, 0);
-            Btn("Check Image", toggle, 0, 0);
-        }
+            SettingToggle(name, pause, y);
         var volume = UI("Volume Setting", pause, 0, -250, 500, 100);
         UI("Slider", volume, 0, 0, 400, 50, tag: "SettingUI").Add<Slider>();
 
@@ -136,6 +132,12 @@ public static partial class Scenes
         evaluation.ContinueButton = Btn("Continue Button", dialog, 250, -300, evaluation, "ShowContinuePanel");
         var board = UI("Leaderboard Dialog Panel", evaluation.EvaluationPanel, 0, -500, 800, 300);
         board.transform.localScale = Vector3.zero;
+        // The round's leaderboard; its login panel (hidden while logged in) signs in, so a win made logged out is sent.
+        var leaderboard = board.Add<Leaderboard>();
+        leaderboard.LoginPanel = UI("Login Panel", board, 0, 100, 600, 100);
+        leaderboard.LoginPanel.Add<FBButton>();
+        Btn("Evaluation Login Button", leaderboard.LoginPanel, 0, 0, board.Add<FacebookLoginController>(), "FacebookLogin");
+        Label("Leaderboard Text", board, "", 0, -50);
 
         evaluation.ContinuePanel = UI("Continue Panel", canvas, active: false);
         Window(evaluation.ContinuePanel);

@@ -44,7 +44,8 @@ public static partial class Scenes
         Btn("Shop Button", menu, -90, 0);
         var login = Btn("Login Button", menu, 90, 0, fb, "Login");
         var logout = Btn("Logout Button", menu, 90, 0, fb, "Logout");
-        var fbButton = login.gameObject.Add<FBButton>();
+        // On the menu, which stays active, so it sees both login and logout and swaps the two back.
+        var fbButton = menu.Add<FBButton>();
         fbButton.button = login.gameObject;
         fbButton.buttonChange = logout.gameObject;
         Btn("Privacy Button", menu, 270, 0, privacy, "OpenPrivacyPolicy");
@@ -139,15 +140,23 @@ public static partial class Scenes
         var panel = Panel("Setting Panel", canvas, out var dialog);
         Btn("Setting Button", menu, -450, 100, panel, "SetActive", true);
         foreach (var (name, y) in new[] { ("Music Toggle", 300f), ("Sfx Toggle", 150f), ("Notif Toggle", 0f) })
-        {
-            var toggle = UI(name, dialog, 0, y, 300, 100, tag: "SettingUI");
-            Btn("Background", toggle, 0, 0);
-            Btn("Check Image", toggle, 0, 0);
-        }
+            SettingToggle(name, dialog, y);
         UI("Notif Setting", dialog, -300, 0, 100, 100, tag: "SettingUI");
         var volume = UI("Volume Setting", dialog, 0, -150, 500, 100);
         UI("Slider", volume, 0, 0, 400, 50, tag: "SettingUI").Add<Slider>();
         Btn("Close Setting Button", dialog, 0, -400, panel.GetComponent<PanelToFront>(), "CloseWindow");
+    }
+
+    /// <summary>SettingManager binds the setting; the Inspector shows the check on Background and hides it on Check Image.</summary>
+    static void SettingToggle(string name, GameObject parent, float y)
+    {
+        var toggle = UI(name, parent, 0, y, 300, 100, tag: "SettingUI");
+        var background = Btn("Background", toggle, 0, 0);
+        var check = Btn("Check Image", toggle, 0, 0);
+        background.onClick.AddPersistentListener(check.gameObject, "SetActive", true);
+        background.onClick.AddPersistentListener(background, "set_interactable", false);
+        check.onClick.AddPersistentListener(check.gameObject, "SetActive", false);
+        check.onClick.AddPersistentListener(background, "set_interactable", true);
     }
 
     static void Leaderboard(GameObject canvas, GameObject menu, FBLogButton fb)
@@ -239,6 +248,8 @@ public static partial class Scenes
         demo.on = Label("Toggle On", toggle, "On").gameObject;
         demo.off = Label("Toggle Off", toggle, "Off").gameObject;
         demo.on.SetActive(false);
+        Btn("Demo Toggle On", toggle, 0, -60, toggle.GetComponent<Toggle>(), "set_isOn", true);
+        Btn("Demo Toggle Off", toggle, 0, -120, toggle.GetComponent<Toggle>(), "set_isOn", false);
 
         var icons = UI("Icon Preview", canvas, 0, 400, 300, 100).Add<IconPreview>();
         icons.icons = new[] { S("Icon - Meatball"), S("Icon - Tofu"), S("Icon - Chili") };

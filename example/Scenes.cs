@@ -123,13 +123,14 @@ public static partial class Scenes
         return go.GetComponent<WindowElement>();
     }
 
-    static GameObject Camera(bool map)
+    /// <summary>The scene's main camera; those of Home and Gameplay fit unsupported screens.</summary>
+    static GameObject Camera(bool map, bool fit = true)
     {
         var cam = Obj("Main Camera", tag: "MainCamera");
         cam.transform.localPosition = new Vector3(0, 0, -10);
         cam.Add<Camera>();
         if (map) cam.Add<MapCamera>();
-        cam.Add<CameraResolution>();
+        if (fit) cam.Add<CameraResolution>();
         return cam;
     }
 
@@ -254,7 +255,7 @@ public static partial class Scenes
 
     static void Boot()
     {
-        Camera(false);
+        Camera(false, false);
         var gm = Obj("GameManager", tag: "GameManager");
         var gameManager = gm.Add<GameManager>();
         gm.Add<SettingManager>();
@@ -327,6 +328,9 @@ public static partial class Scenes
 
         uiController.LoadingScreen = UI("Loading Screen", canvas, 0, 0, 1080, 1920, false);
         Label("Loading Text", uiController.LoadingScreen, "Loading...");
+        // The debug buttons of the player profile.
+        Btn("Reset User Button", canvas, -450, 760, dataManager, "ResetUser");
+        Btn("Super User Button", canvas, -270, 760, dataManager, "CreateSuperUser");
 
         // The in-house banners keep themselves (AdsBannerManager calls DontDestroyOnLoad).
         var adsCanvas = UI("Ads Banner Canvas", null, 540, 50, 1080, 100);

@@ -19,6 +19,9 @@ public static class Snapshot
         var user = DataManager.activeUser;
         if (user != null)
             Put("player", "coins " + user.money + ", gems " + user.premiumMoney + ", energy " + user.energy + ", newest stage " + (user.latestUnlockStageID + 1) + (NetworkManager.THIS != null && NetworkManager.THIS.IsLoggedIn ? ", logged in" : ", logged out"));
+        var setting = GameManager.Instance != null ? GameManager.Instance.setting : null;
+        if (setting != null)
+            Put("settings", "music " + (setting.PlayMusic ? "on" : "off") + ", sfx " + (setting.PlaySfx ? "on" : "off") + ", notifications " + (setting.NotificationOn ? "on" : "off") + ", volume " + setting.volume);
         Put("windows", string.Join(", ", Object.FindObjectsOfType<WindowElement>().Select(w => w.name)));
         Put("buttons", string.Join(", ", Object.FindObjectsOfType<Button>().Where(b => b.IsInteractable() && Visible(b.gameObject) && b.GetComponent<Stage>() == null).Select(b => b.name).Distinct()));
         foreach (var text in Object.FindObjectsOfType<Text>())

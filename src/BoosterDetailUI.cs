@@ -94,7 +94,7 @@ public class BoosterDetailUI : MonoBehaviour
     void ShowBoosterShop()
     {
         BoosterShop = ShopManager.Instance.BoosterShop;
-        ItemShopSlot[] slots = BoosterShop.GetComponentsInChildren<ItemShopSlot>();
+        ItemShopSlot[] slots = BoosterShop.GetComponentsInChildren<ItemShopSlot>(true);
         foreach (ItemShopSlot slot in slots)
         {
             slot.item = BoosterItem;

@@ -109,7 +109,7 @@ public class ItemData : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
                                         // With no stack to merge into, the item goes to the
                                         // lowest-numbered empty bag slot, whatever slot it was
                                         // dropped on.
-                                        Slot nextPlaceSlot = FindObjectsOfType<Slot>().Select(x => x).Where(x => x.itemObj == null && x.slotID != originalSlot.slotID && x.type == Slot.SlotType.INVENTORY).OrderBy(x => x.slotID).ToList().FirstOrDefault();
+                                        Slot nextPlaceSlot = FindObjectsOfType<Slot>().Select(x => x).Where(x => x.itemObj == null && x.type == Slot.SlotType.INVENTORY).OrderBy(x => x.slotID).ToList().FirstOrDefault();
                                         slotDestination = nextPlaceSlot;
                                     }
                                     

@@ -76,12 +76,12 @@ public class ModalPanel : MonoBehaviour
             Button2.onClick.RemoveAllListeners();
             Button2.onClick.AddListener(NoEvent);
             Button2.onClick.AddListener(ClosePanel);
-            Button2.GetComponentInChildren<Text>().text = Lean.Localization.LeanLocalization.GetTranslationText("No");
+            Button2.GetComponentInChildren<Text>(true).text = Lean.Localization.LeanLocalization.GetTranslationText("No");
 
             Button3.onClick.RemoveAllListeners();
             Button3.onClick.AddListener(CancelEvent);
             Button3.onClick.AddListener(ClosePanel);
-            Button3.GetComponentInChildren<Text>().text = Lean.Localization.LeanLocalization.GetTranslationText("Cancel");
+            Button3.GetComponentInChildren<Text>(true).text = Lean.Localization.LeanLocalization.GetTranslationText("Cancel");
 
             Button1.gameObject.SetActive(true);
             Button2.gameObject.SetActive(true);
@@ -99,7 +99,7 @@ public class ModalPanel : MonoBehaviour
             Button3.onClick.RemoveAllListeners();
             Button3.onClick.AddListener(NoEvent);
             Button3.onClick.AddListener(ClosePanel);
-            Button3.GetComponentInChildren<Text>().text = Lean.Localization.LeanLocalization.GetTranslationText("No");
+            Button3.GetComponentInChildren<Text>(true).text = Lean.Localization.LeanLocalization.GetTranslationText("No");
 
             Button1.gameObject.SetActive(true);
             Button2.gameObject.SetActive(false);

@@ -1,6 +1,6 @@
 // Stand-in for Google Mobile Ads (not its code): no ad service here. Ads load at once; a banner
 // is shown once loaded unless hidden and reports the height an adaptive banner takes on this
-// screen; a shown interstitial closes at once and must be loaded again.
+// screen; a shown interstitial closes at once (counted) and must be loaded again.
 using System;
 using UnityEngine;
 
@@ -70,6 +70,9 @@ namespace GoogleMobileAds.Api
     {
         bool loaded, destroyed;
 
+        /// <summary>Test hook: how many interstitials were shown since start-up.</summary>
+        public static int ShownCount { get; private set; }
+
         public InterstitialAd(string adUnitId) { }
 
         public event EventHandler<EventArgs> OnAdClosed;
@@ -86,6 +89,7 @@ namespace GoogleMobileAds.Api
         {
             if (!loaded) return;
             loaded = false;
+            ShownCount++;
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
 

@@ -105,6 +105,11 @@ namespace UnityEngine
 
         internal static void Wake(Component c)
         {
+            if (c is ParticleSystem ps && !c.enableCalled && !c.destroyed && c.go.activeInHierarchy)
+            {
+                c.enableCalled = true;
+                if (ps.playOnAwake) ps.Play();
+            }
             if (!(c is Behaviour b) || c.destroyed) return;
             if (!c.awoken)
             {
@@ -348,8 +353,9 @@ namespace UnityEngine
             Each("Update");
             RunCoroutines();
             Each("LateUpdate");
-            GUILayout.BeginFrame();
+            GUILayout.labels.Clear();
             Each("OnGUI");
+            GUILayout.EndFrame();
             RunPosted();
             EndOfFrame();
             Input.EndFrame();

@@ -110,10 +110,11 @@ namespace UnityEngine
 
         public static GameObject FindActive(string name) => Engine.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 
-        /// <summary>Selects the button and invokes its onClick when it is active and interactable.</summary>
+        /// <summary>Selects the button and invokes its onClick when it is active, interactable and its graphic takes raycasts.</summary>
         public static bool Click(Button button)
         {
             if (button == null || !button.isActiveAndEnabled || !button.IsInteractable()) return false;
+            if (button.targetGraphic != null && !button.targetGraphic.raycastTarget) return false; // no raycast reaches it
             EventSystem.current?.SetSelectedGameObject(button.gameObject);
             button.Press();
             try { button.onClick.Invoke(); }
@@ -121,9 +122,12 @@ namespace UnityEngine
             return true;
         }
 
+        /// <summary>By name, or "Parent/Name" for the names repeated in a scene.</summary>
         public static bool Click(string name) =>
-            Click(Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == name && b.IsInteractable()) ??
-                  Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == name));
+            Click(Object.FindObjectsOfType<Button>().FirstOrDefault(b => Named(b, name) && b.IsInteractable()) ??
+                  Object.FindObjectsOfType<Button>().FirstOrDefault(b => Named(b, name)));
+
+        static bool Named(Button b, string name) => b.name == name || b.transform.parent != null && b.transform.parent.name + "/" + b.name == name;
 
         /// <summary>Pointer down and begin drag on from's handlers, drag and end drag over to.</summary>
         public static void Drag(GameObject from, GameObject to)

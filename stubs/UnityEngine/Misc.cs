@@ -17,11 +17,10 @@ namespace UnityEngine
         internal static readonly List<string> shownLabels = new List<string>();
         internal static string pendingButton;
 
-        internal static void BeginFrame()
+        internal static void EndFrame()
         {
             shownLabels.Clear();
             shownLabels.AddRange(labels);
-            labels.Clear();
         }
 
         public static void BeginArea(Rect screenRect) { }

@@ -107,6 +107,8 @@ namespace UnityEngine
         public float duration = 1f;
         public float startLifetime = 1f;
         public bool loop;
+        /// <summary>As in Unity: the system plays whenever its object becomes active (spawned copies too).</summary>
+        public bool playOnAwake = true;
         float playedAt = float.NaN;
 
         public MainModule main => new MainModule(this);
