@@ -48,7 +48,8 @@ public static class Snapshot
     static string Key(GameObject go)
     {
         var parent = go.transform.parent;
-        bool repeated = Object.FindObjectsOfType<Transform>().Count(t => t.name == go.name) > 1;
+        bool repeated = Object.FindObjectsOfType<Transform>().Select(t => t.root).Distinct()
+            .SelectMany(r => r.GetComponentsInChildren<Transform>(true)).Count(t => t.name == go.name) > 1;
         return repeated && parent != null ? parent.name + "/" + go.name : go.name;
     }
 

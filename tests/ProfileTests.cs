@@ -17,26 +17,6 @@ public class ProfileTests
         Host.Step();
     }
 
-    [Fact]
-    public void NewPlayerGetsTheDefaultProfileInTheSaveFile()
-    {
-        string save = Game.NewSave();
-        Game.Start(save);
-        Assert.Equal("Cas", PlayerPrefs.GetString("uniqueID"));
-        Assert.DoesNotContain("Cas", File.ReadAllText(File64(save)));
-        DataManager.Instance.LoadUser();
-        var user = DataManager.activeUser;
-        Assert.Equal(("Cas", 100, 3, 7, 2.3f, 59, 0, 1f), (user.uniqueID, user.money, user.premiumMoney, user.energy, user.ver, user.finalStageID, user.latestUnlockStageID, user.soundVolume));
-        Assert.True(user.playBGM && user.playSfx && user.TutorialList.Count == 0 && user.stageList.Count == 0);
-        Assert.Equal(new[] { "Cart - Cart001" }, user.carts.Select(c => c.cartName));
-        Assert.Equal("Cart - Wheel001", user.cartUsed.wheelName);
-        Host.Quit();
-
-        Game.Start(save);
-        Assert.Equal("Cas", DataManager.activeUser.uniqueID);
-        Assert.Empty(Host.Errors);
-    }
-
     [Theory]
     [InlineData(2.2f, 39, 3, 40, 7)]
     [InlineData(2.2f, 38, 9, 38, 9)]

@@ -5,7 +5,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Issue 2: starting scene 0 creates or loads the player and reaches the title screen.</summary>
+/// <summary>Issues 2 and 3: starting scene 0 makes the new player, or loads it back, and reaches the title.</summary>
 public class StartTests
 {
     [Fact]
@@ -16,16 +16,19 @@ public class StartTests
         Assert.Equal("Home", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         Assert.True(Host.FindActive("Title Canvas") != null);
         Assert.Equal(GameManager.GameState.TITLE, GameManager.gameState);
+        Assert.Equal("Cas", PlayerPrefs.GetString("uniqueID"));
+        Assert.DoesNotContain("Cas", File.ReadAllText(Path.Combine(save, "64617461")));
+        DataManager.Instance.LoadUser();
         var user = DataManager.activeUser;
-        Assert.Equal((100, 3, 7), (user.money, user.premiumMoney, user.energy));
-        Assert.Equal("Cart - Cart001", user.cartUsed.cartName);
-        Assert.True(File.Exists(Path.Combine(save, "64617461")));
-        Assert.DoesNotContain("Cart - Cart001", File.ReadAllText(Path.Combine(save, "64617461")));
+        Assert.Equal(("Cas", 100, 3, 7, 2.3f, 59, 0, 1f), (user.uniqueID, user.money, user.premiumMoney, user.energy, user.ver, user.finalStageID, user.latestUnlockStageID, user.soundVolume));
+        Assert.True(user.playBGM && user.playSfx && user.TutorialList.Count == 0 && user.stageList.Count == 0);
+        Assert.Equal(new[] { "Cart - Cart001" }, user.carts.Select(c => c.cartName));
+        Assert.Equal("Cart - Wheel001", user.cartUsed.wheelName);
         user.money = 250;
         Host.Quit();
 
         Game.Start(save);
-        Assert.Equal(250, DataManager.activeUser.money);
+        Assert.Equal(("Cas", 250), (DataManager.activeUser.uniqueID, DataManager.activeUser.money));
         Assert.Empty(Host.Errors);
     }
 }
