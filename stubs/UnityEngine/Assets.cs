@@ -11,7 +11,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone => true;
-        public float progress => 1f;
     }
 
     public class AssetBundleCreateRequest : AsyncOperation
@@ -22,7 +21,6 @@ namespace UnityEngine
     public class AssetBundleRequest : AsyncOperation
     {
         public Object asset { get; internal set; }
-        public Object[] allAssets { get; internal set; }
     }
 
     public class AssetBundleManifest : Object
@@ -43,8 +41,6 @@ namespace UnityEngine
             }
             return found.ToArray();
         }
-
-        public string[] GetDirectDependencies(string assetBundleName) => Direct(assetBundleName).ToArray();
 
         IEnumerable<string> Direct(string name) => dependencies.TryGetValue(name, out var d) ? d : new string[0];
     }
@@ -94,7 +90,7 @@ namespace UnityEngine
         public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object
         {
             var asset = LoadAsset<T>(name);
-            return new AssetBundleRequest { asset = asset, allAssets = asset == null ? new Object[0] : new Object[] { asset } };
+            return new AssetBundleRequest { asset = asset };
         }
 
         /// <summary>With true, the objects loaded from the bundle are destroyed as well.</summary>

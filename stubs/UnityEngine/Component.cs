@@ -80,16 +80,9 @@ namespace UnityEngine
             if (routine != null) routine.Stop();
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var co in coroutines.Where(c => c.Runs(routine)).ToList()) co.Stop();
-        }
-
         public void StopAllCoroutines()
         {
             foreach (var co in coroutines.ToList()) co.Stop();
         }
-
-        public static void print(object message) => Debug.Log(message);
     }
 }

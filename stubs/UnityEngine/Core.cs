@@ -46,7 +46,7 @@ namespace UnityEngine
         public TouchPhase phase { get; set; }
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32 }
+    public enum KeyCode { None = 0, Escape = 27 }
 
     public static class Input
     {
@@ -62,8 +62,6 @@ namespace UnityEngine
         public static Touch[] touches => frameTouches.ToArray();
 
         public static int touchCount => frameTouches.Length;
-
-        public static Touch GetTouch(int index) => frameTouches[index];
 
         public static bool GetKeyDown(KeyCode key) => frameKeys.Contains(key);
 
@@ -202,10 +200,6 @@ namespace UnityEngine
 
         public static string GetString(string key, string defaultValue = "") =>
             Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue;
-
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-
-        public static void DeleteKey(string key) => Values.Remove(key);
 
         public static void DeleteAll() => Values.Clear();
 

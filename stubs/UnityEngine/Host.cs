@@ -134,7 +134,7 @@ namespace UnityEngine
         {
             var system = EventSystem.current;
             Vector2 start = from.transform.position, end = to.transform.position;
-            var data = new PointerEventData(system) { position = start, pressPosition = start, pointerDrag = from };
+            var data = new PointerEventData(system) { position = start };
             try
             {
                 Handler<IPointerDownHandler>(from)?.OnPointerDown(data);

@@ -33,7 +33,6 @@ namespace UnityEngine
         public static void Space(float pixels) { }
         public static GUILayoutOption Width(float width) => new GUILayoutOption();
         public static GUILayoutOption Height(float height) => new GUILayoutOption();
-        public static GUILayoutOption MinHeight(float height) => new GUILayoutOption();
 
         public static void Label(string text, params GUILayoutOption[] options) => labels.Add(text);
 

@@ -30,7 +30,6 @@ namespace UnityEngine
         public Color color = Color.white;
         public Vector2 size = Vector2.one;
         public int sortingOrder;
-        public bool flipX;
     }
 
     public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
@@ -50,7 +49,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public Rect rect = new Rect(0, 0, 1, 1);
-        public float orthographicSize = 5f;
 
         public static Camera main =>
             Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.gameObject.CompareTag("MainCamera"));
@@ -79,9 +77,6 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) => parameters[name] = value;
         public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
-        public void SetFloat(string name, float value) => parameters[name] = value;
-        public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0f;
-        public void SetTrigger(string name) => parameters[name] = true;
         public void Play(string stateName, int layer = -1, float normalizedTime = 0f) => currentState = stateName;
     }
 
@@ -126,7 +121,6 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public bool loop;
-        public bool mute;
         float endsAt = float.NegativeInfinity;
         internal readonly List<AudioClip> played = new List<AudioClip>();
 
@@ -147,7 +141,5 @@ namespace UnityEngine
         }
 
         public void Stop() => endsAt = float.NegativeInfinity;
-
-        public void Pause() => Stop();
     }
 }

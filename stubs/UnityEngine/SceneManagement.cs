@@ -16,8 +16,6 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        public static int sceneCountInBuildSettings => Engine.scenes.Count;
-
         public static void LoadScene(int sceneBuildIndex) => Engine.pendingScene = sceneBuildIndex;
 
         public static void LoadScene(string sceneName)

@@ -40,13 +40,6 @@ namespace UnityEngine
             parentTransform.children.Add(this);
         }
 
-        public void SetAsFirstSibling()
-        {
-            if (parentTransform == null) return;
-            parentTransform.children.Remove(this);
-            parentTransform.children.Insert(0, this);
-        }
-
         public Vector3 lossyScale => parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
 
         public Vector3 position
@@ -60,10 +53,6 @@ namespace UnityEngine
             get => parentTransform == null ? localRotation : parentTransform.rotation * localRotation;
             set => localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
         }
-
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 
         // A zero scale leaves that axis undivided, so a position under a shrunken parent stays finite.
         static Vector3 Divide(Vector3 v, Vector3 s) =>
@@ -108,15 +97,6 @@ namespace UnityEngine
 
         public void Translate(Vector3 translation) => position += translation;
 
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
-
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.parentTransform)
-                if (t == p) return true;
-            return false;
-        }
-
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         internal virtual void TakeOver(Transform old)
@@ -138,12 +118,6 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta = new Vector2(100, 100);
-
-        public Vector2 anchoredPosition
-        {
-            get => localPosition;
-            set => localPosition = new Vector3(value.x, value.y, localPosition.z);
-        }
 
         public Vector2 offsetMin
         {
