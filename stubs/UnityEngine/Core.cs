@@ -103,12 +103,8 @@ namespace UnityEngine
     public static class Debug
     {
         internal static readonly List<string> errors = new List<string>();
-        internal static bool echo;
-
-        public static void Log(object message)
-        {
-            if (echo) Console.Error.WriteLine(message);
-        }
+        /// <summary>Messages are dropped; errors and exceptions are kept for Host.Errors.</summary>
+        public static void Log(object message) { }
 
         public static void LogWarning(object message) => Log(message);
 

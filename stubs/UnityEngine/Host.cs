@@ -60,8 +60,6 @@ namespace UnityEngine
 
         public static void SetScreen(int width, int height) => Screen.SetResolution(width, height, true);
 
-        public static string Version { set => Application.version = value; }
-
         public static List<string> InstalledPackages => AndroidJavaObject.installedPackages;
 
         public static IReadOnlyList<string> Errors => Debug.errors;
@@ -70,8 +68,6 @@ namespace UnityEngine
 
         /// <summary>The labels drawn by OnGUI in the last frame.</summary>
         public static IReadOnlyList<string> GuiLabels => GUILayout.shownLabels;
-
-        public static bool EchoLog { set => Debug.echo = value; }
 
         public static bool Running => !Engine.quitting;
 

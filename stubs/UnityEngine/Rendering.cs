@@ -43,8 +43,8 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Screen and world coordinates are the same (one to one), so ScreenToWorldPoint and
-    /// WorldToScreenPoint return their argument.
+    /// Screen and world coordinates are the same (one to one), so ScreenToWorldPoint returns its
+    /// argument.
     /// </summary>
     public class Camera : Behaviour
     {
@@ -60,8 +60,6 @@ namespace UnityEngine
         public float aspect => (float)pixelWidth / pixelHeight;
 
         public Vector3 ScreenToWorldPoint(Vector3 position) => position;
-
-        public Vector3 WorldToScreenPoint(Vector3 position) => position;
     }
 
     public static class RectTransformUtility
@@ -122,21 +120,18 @@ namespace UnityEngine
         public float volume = 1f;
         public bool loop;
         float endsAt = float.NegativeInfinity;
-        internal readonly List<AudioClip> played = new List<AudioClip>();
 
         public bool isPlaying => Time.realtimeSinceStartup < endsAt;
 
         public void Play()
         {
             if (clip == null) return;
-            played.Add(clip);
             endsAt = loop ? float.PositiveInfinity : Time.realtimeSinceStartup + clip.length;
         }
 
         public void PlayOneShot(AudioClip oneShot)
         {
             if (oneShot == null) return;
-            played.Add(oneShot);
             endsAt = Math.Max(endsAt, Time.realtimeSinceStartup + oneShot.length);
         }
 
