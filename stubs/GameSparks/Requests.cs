@@ -67,7 +67,6 @@ namespace GameSparks.Api.Responses
 
         public string UserId => response.GetString("userId");
 
-        public string DisplayName => response.GetString("displayName");
     }
 
     public class EndSessionResponse : GSTypedResponse
