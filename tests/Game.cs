@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 
 /// <summary>Test helper: a fresh save folder and a started game on the example's scenes.</summary>
@@ -9,6 +10,15 @@ public static class Game
     {
         string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(folder);
+        return folder;
+    }
+
+    /// <summary>A fresh save folder holding a copy of the example's save of that name (example/Saves).</summary>
+    public static string SampleSave(string name, [CallerFilePath] string here = "")
+    {
+        string folder = NewSave();
+        foreach (var file in Directory.GetFiles(Path.Combine(Path.GetDirectoryName(here), "..", "example", "Saves", name)))
+            File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
         return folder;
     }
 

@@ -11,7 +11,7 @@ public class InventoryBonusTests
     static ItemModel Item(string name, int id, int amount, int slot, Slot.SlotType type = Slot.SlotType.INVENTORY) =>
         new ItemModel { itemName = name, id = id, amount = amount, slotID = slot, slotType = type, spriteName = "Item - " + name };
 
-    /// <summary>Bag: Hat x2, Apron; equipped: Ladle.</summary>
+    /// <summary>Bag: Hat x2, Apron; equipped: Ladle (as in the example's save Saves/Inventory).</summary>
     static void Items(User u) => u.items.AddRange(new[] { Item("Hat", 1, 2, 0), Item("Apron", 2, 1, 1), Item("Ladle", 3, 1, 0, Slot.SlotType.EQUIP) });
 
     /// <summary>"sprite xamount" of the item in the slot, or null.</summary>
@@ -30,8 +30,8 @@ public class InventoryBonusTests
     [Fact]
     public void SavedItemsArePlacedAndAnEquippedItemIsSavedAtQuit()
     {
-        string save = Game.NewSave();
-        Game.Start(save, prepare: Items);
+        string save = Game.SampleSave("Inventory");
+        Game.Start(save);
         Assert.Equal(new[] { "Item - Hat x2", "Item - Apron x1", null, null, "Item - Ladle x1", null },
             new[] { "Bag Slot 0", "Bag Slot 1", "Bag Slot 2", "Bag Slot 3", "Equip Slot 0", "Equip Slot 1" }.Select(In));
         Drag("Bag Slot 0", "Equip Slot 1");

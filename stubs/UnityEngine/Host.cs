@@ -104,7 +104,7 @@ namespace UnityEngine
 
         public static void ClickGui(string label) => GUILayout.pendingButton = label;
 
-        public static GameObject FindActive(string name) => Engine.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+        public static GameObject FindActive(string name) => Engine.SceneObjects().FirstOrDefault(g => Named(g.transform, name) && g.activeInHierarchy);
 
         /// <summary>Selects the button and invokes its onClick when it is active, interactable and its graphic takes raycasts.</summary>
         public static bool Click(Button button)
@@ -120,10 +120,10 @@ namespace UnityEngine
 
         /// <summary>By name, or "Parent/Name" for the names repeated in a scene.</summary>
         public static bool Click(string name) =>
-            Click(Object.FindObjectsOfType<Button>().FirstOrDefault(b => Named(b, name) && b.IsInteractable()) ??
-                  Object.FindObjectsOfType<Button>().FirstOrDefault(b => Named(b, name)));
+            Click(Object.FindObjectsOfType<Button>().FirstOrDefault(b => Named(b.transform, name) && b.IsInteractable()) ??
+                  Object.FindObjectsOfType<Button>().FirstOrDefault(b => Named(b.transform, name)));
 
-        static bool Named(Button b, string name) => b.name == name || b.transform.parent != null && b.transform.parent.name + "/" + b.name == name;
+        static bool Named(Transform b, string name) => b.name == name || b.parent != null && b.parent.name + "/" + b.name == name;
 
         /// <summary>Pointer down and begin drag on from's handlers, drag and end drag over to.</summary>
         public static void Drag(GameObject from, GameObject to)
