@@ -20,6 +20,7 @@ public static partial class Scenes
         var privacy = managers.Add<PrivacyPolicyButton>();
         var social = Obj("Social Links").Add<AdsBanner>();
         var canvas = Canvas("Home Canvas", camera);
+        var shop = Shop();
 
         // Title screen
         home.TitleScreenCanvas = UI("Title Canvas", canvas, 0, 0, 1080, 1920);
@@ -41,7 +42,7 @@ public static partial class Scenes
         multi.onClick.AddPersistentListener(home, "ShowPremiumOffer");
         Img("Offer Badge", offerButton.gameObject, "Badge", 50, 30, 40, 40);
         Btn("Baksopedia Button", menu, -270, 0, home, "ShowBaksopedia");
-        Btn("Shop Button", menu, -90, 0);
+        Btn("Shop Button", menu, -90, 0, shop, "ShowShop");
         var login = Btn("Login Button", menu, 90, 0, fb, "Login");
         var logout = Btn("Logout Button", menu, 90, 0, fb, "Logout");
         // On the menu, which stays active, so it sees both login and logout and swaps the two back.

@@ -311,21 +311,6 @@ public static partial class Scenes
         Label("Get More Life Text", statusUI.GetMoreLifePanel, "Out of energy", 0, 100);
         Btn("Close Life Button", statusUI.GetMoreLifePanel, 0, -150, statusUI, "HideGetMoreLife");
 
-        var shop = Obj("Shop Manager", canvas).Add<ShopManager>();
-        var shopWindow = UI("Shop Window", canvas, active: false);
-        Window(shopWindow);
-        shop.Shop = UI("Shop", shopWindow, 0, 1503, 900, 1200);
-        var gemSlot = ShopSlot("Gem Slot", shop.Shop, gemItem, 10, false);
-        Btn("Buy Gem Button", gemSlot.gameObject, 0, -80, shop, "SelectItemToBuy", gemSlot);
-        shop.CloseButton = Btn("Close Shop Button", shop.Shop, 0, -500);
-        shop.BoosterShop = UI("Booster Shop", canvas, active: false);
-        Window(shop.BoosterShop);
-        var boosterDialog = UI("Shop Dialog Panel", shop.BoosterShop, 0, 1520, 900, 1000);
-        var boosterSlot = ShopSlot("Booster Slot", boosterDialog, null, 3, true);
-        Btn("Buy Booster Button", boosterSlot.gameObject, 0, -80, shop, "SelectItemToBuy", boosterSlot);
-        Btn("Cancel Button", boosterDialog, 0, -400);
-        Set(shop, "itemPrefab", itemPrefab);
-
         uiController.LoadingScreen = UI("Loading Screen", canvas, 0, 0, 1080, 1920, false);
         Label("Loading Text", uiController.LoadingScreen, "Loading...");
         // The debug buttons of the player profile.
@@ -350,6 +335,30 @@ public static partial class Scenes
         var adsManager = adsCanvas.Add<AdsBannerManager>();
         Set(adsManager, "_offlineBannerList", banners);
         Set(adsManager, "_adsPrefab", banners[0].gameObject);
+    }
+
+    /// <summary>
+    /// The shop comes with Home, so Home's Shop Button is wired to it; ShopManager keeps the first
+    /// (a root) and later copies destroy themselves.
+    /// </summary>
+    static ShopManager Shop()
+    {
+        var canvas = Canvas("Shop Canvas", null);
+        var shop = canvas.Add<ShopManager>();
+        var shopWindow = UI("Shop Window", canvas, active: false);
+        Window(shopWindow);
+        shop.Shop = UI("Shop", shopWindow, 0, 1503, 900, 1200);
+        var gemSlot = ShopSlot("Gem Slot", shop.Shop, gemItem, 10, false);
+        Btn("Buy Gem Button", gemSlot.gameObject, 0, -80, shop, "SelectItemToBuy", gemSlot);
+        shop.CloseButton = Btn("Close Shop Button", shop.Shop, 0, -500);
+        shop.BoosterShop = UI("Booster Shop", canvas, active: false);
+        Window(shop.BoosterShop);
+        var boosterDialog = UI("Shop Dialog Panel", shop.BoosterShop, 0, 1520, 900, 1000);
+        var boosterSlot = ShopSlot("Booster Slot", boosterDialog, null, 3, true);
+        Btn("Buy Booster Button", boosterSlot.gameObject, 0, -80, shop, "SelectItemToBuy", boosterSlot);
+        Btn("Cancel Button", boosterDialog, 0, -400);
+        Set(shop, "itemPrefab", itemPrefab);
+        return shop;
     }
 
     static ItemShopSlot ShopSlot(string name, GameObject parent, Item item, int amount, bool premium)

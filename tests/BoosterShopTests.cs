@@ -151,12 +151,14 @@ public class BoosterShopTests
     static string Modal() => Host.FindActive("Modal Panel") ? Host.FindActive("Modal Title").GetComponent<Text>().text : null;
 
     [Fact]
-    public void GemShopOpensAfterGameplayAndBuysGemsWithCoins()
+    public void GemShopOpensFromHomeBeforeAndAfterARoundAndBuysGemsWithCoins()
     {
         Game.StartOnHome();
         Host.Click("Shop Button");
-        Host.Wait(0.5f);
-        Assert.Null(Host.FindActive("Shop Window"));
+        Host.Wait(0.6f);
+        Assert.Equal(Vector3.zero, Host.FindActive("Shop").transform.localPosition);
+        Host.Key(KeyCode.Escape);
+        Host.Wait(0.6f);
         Play.EnterStage(0);
         Host.Click("Pause Button");
         Host.Click("Quit Button");
@@ -165,6 +167,8 @@ public class BoosterShopTests
 
         Host.Click("Shop Button");
         Host.Wait(0.6f);
+        Assert.Single(Object.FindObjectsOfType<ShopManager>());
+        Assert.Single(Object.FindObjectsOfType<WindowElement>(), w => w.name == "Shop Window");
         Assert.Equal(Vector3.zero, Host.FindActive("Shop").transform.localPosition);
         Host.Click("Buy Gem Button");
         Assert.Equal("Not Enough Coin", Modal());
@@ -181,7 +185,7 @@ public class BoosterShopTests
         Host.Key(KeyCode.Escape);
         Host.Wait(0.6f);
         Assert.Null(Host.FindActive("Shop Window"));
-        Assert.Empty(Host.Errors);
+        Assert.Equal("", string.Join("\n", Host.Errors));
     }
 
     [Fact]

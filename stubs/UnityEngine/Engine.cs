@@ -324,7 +324,10 @@ namespace UnityEngine
                 if (!go.destroyed && go.activeInHierarchy)
                     foreach (var c in go.components.ToList())
                         if (go.activeInHierarchy) Wake(c);
-            if (!first) Broadcast("OnLevelWasLoaded", index);
+            if (first) return;
+            // Copies destroyed in Awake (kept singletons' later copies) are gone before OnLevelWasLoaded.
+            EndOfFrame();
+            Broadcast("OnLevelWasLoaded", index);
         }
 
         internal static void Broadcast(string message, params object[] args)
