@@ -162,13 +162,15 @@ public static partial class Scenes
 
     static void Leaderboard(GameObject canvas, GameObject menu, FBLogButton fb)
     {
-        var panel = Panel("Leaderboard Panel", canvas, out var dialog);
+        // Not a PanelToFront, which closes on login: after its own login it shows the entries.
+        var panel = UI("Leaderboard Panel", canvas, active: false);
+        var dialog = Img("Leaderboard Dialog", panel, "Panel", 0, 0, 800, 1000).gameObject;
         Btn("Leaderboard Button", menu, -270, 100, panel, "SetActive", true);
         var leaderboard = panel.Add<Leaderboard>();
         leaderboard.LoginPanel = UI("Login Panel", dialog, 0, 350, 600, 200, false);
         Btn("Leaderboard Login Button", leaderboard.LoginPanel, 0, 0, fb, "Login");
         Label("Leaderboard Text", dialog, "", 0, 0);
-        Btn("Close Leaderboard Button", dialog, 0, -400, panel.GetComponent<PanelToFront>(), "CloseWindow");
+        Btn("Close Leaderboard Button", dialog, 0, -400, panel, "SetActive", false);
     }
 
     static void DailyBonus(GameObject canvas, GameObject menu)

@@ -336,10 +336,10 @@ public class HomeTests
         Assert.Equal(Vector3.zero, Find("Setting Dialog").transform.localPosition);
         Back();
         Assert.Null(Find("Setting Panel"));
-        Click("Leaderboard Button");
-        Click("Leaderboard Login Button", 2f);
+        Click("Setting Button");
+        Click("Login Button", 2f);
         Assert.True(NetworkManager.THIS.IsLoggedIn);
-        Assert.Null(Find("Leaderboard Panel"));
+        Assert.Null(Find("Setting Panel"));
         Click("Setting Button");
         Click("Logout Button");
         Assert.Null(Find("Setting Panel"));

@@ -153,14 +153,20 @@ public class OnlineTests
     }
 
     [Fact]
-    public void TheHomeLeaderboardShowsTheLoginPanelAndTheServersEntriesWhenOpenedLoggedIn()
+    public void TheHomeLeaderboardShowsAWinMadeLoggedOutAfterItsOwnLoginAndTheEntriesWhenOpenedLoggedIn()
     {
         Game.StartOnHome();
-        Click("Login Button");
-        Answer<LogEventResponse>(new LogEventRequest_ScoreLevel().Set_Score(500).Set_Level("0").Send);
+        int score = WinRound();
+        Click("Home Button", 2f);
+        Click("Leaderboard Button");
+        Click("Leaderboard Login Button", 1f);
+        Assert.True(NetworkManager.THIS.IsLoggedIn);
+        Assert.Equal("1. Local Player " + score, Text("Leaderboard Text"));
+        Click("Close Leaderboard Button");
+        Answer<LogEventResponse>(new LogEventRequest_ScoreLevel().Set_Score(score + 1).Set_Level("0").Send);
         Click("Leaderboard Button");
         Assert.NotNull(Find("Login Panel"));
-        Assert.Equal("1. Local Player 500", Text("Leaderboard Text"));
+        Assert.Equal("1. Local Player " + (score + 1), Text("Leaderboard Text"));
         Assert.Empty(Host.Errors);
     }
 
