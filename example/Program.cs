@@ -1,5 +1,6 @@
 // The start: does the Unity player's part. It registers the scenes and bundles (Scenes.cs), sets the
-// screen and the save folder, starts scene 0, then reads one command a line and prints what changed.
+// screen, the save folder, the server's game version and the installed apps, starts scene 0, then
+// reads one command a line and prints what changed.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -14,9 +15,13 @@ public static class Program
     {
         string save = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "food-cart-game");
         int width = 1080, height = 1920;
+        string serverVersion = null;
+        var installed = new List<string>();
         for (int i = 0; i + 1 < args.Length; i += 2)
         {
             if (args[i] == "--save") save = args[i + 1];
+            if (args[i] == "--server-version") serverVersion = args[i + 1];
+            if (args[i] == "--installed") installed.Add(args[i + 1]);
             if (args[i] == "--screen")
             {
                 var size = args[i + 1].Split('x');
@@ -27,6 +32,8 @@ public static class Program
         Directory.CreateDirectory(save);
         Host.Reset(save);
         Host.SetScreen(width, height);
+        Host.InstalledPackages.AddRange(installed);
+        if (serverVersion != null) GameSparks.Core.Server.SetGameVersion(serverVersion);
         Scenes.Register();
         Host.Start();
         Host.Wait(1f);
@@ -62,6 +69,10 @@ public static class Program
                     else Host.Drag(from, to);
                     Host.Step();
                     break;
+                case "net":
+                    Assets.Scripts.InternetConnection.SetAvailable(arg == "on");
+                    Host.Step();
+                    break;
                 case "back":
                     Host.Key(KeyCode.Escape);
                     Host.Step();
@@ -73,7 +84,7 @@ public static class Program
                     Host.Quit();
                     break;
                 default:
-                    Console.WriteLine("Commands: wait SECONDS, click NAME, tap NAME, drag NAME NAME, back, show, quit");
+                    Console.WriteLine("Commands: wait SECONDS, click NAME, tap NAME, drag NAME NAME, net on|off, back, show, quit");
                     continue;
             }
             var after = Snapshot.Take();

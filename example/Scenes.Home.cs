@@ -230,9 +230,12 @@ public static partial class Scenes
         slot.type = type;
     }
 
+    /// <summary>Where the connection indicator rests, out of sight (InternetConnectionState slides it up).</summary>
+    public const float IndicatorRestY = -1030.536f;
+
     static void SmallScripts(GameObject canvas)
     {
-        var indicator = Img("Connection Indicator", canvas, "Online", 433.6989f, -1030.536f, 200, 100);
+        var indicator = Img("Connection Indicator", canvas, "Online", 433.6989f, IndicatorRestY, 200, 100);
         indicator.tag = "ConnectionIndicator";
         Img("Offline Image", indicator.gameObject, "Offline").gameObject.Add<InternetConnectionState>();
 

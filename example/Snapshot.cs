@@ -1,5 +1,6 @@
 // What the example prints: the screen's state as "key: value" lines (active texts and buttons,
-// sprite names of active images and sprite renderers, open windows, the player, ads, camera).
+// sprite names of enabled, active images and sprite renderers, open windows, the player, ads,
+// camera, the last shared link, the connection indicator).
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -8,9 +9,14 @@ using UnityEngine.UI;
 
 public static class Snapshot
 {
+    static List<Transform> roots;
+    static Dictionary<string, int> names;
+
     public static SortedDictionary<string, string> Take()
     {
         var lines = new SortedDictionary<string, string>();
+        roots = Object.FindObjectsOfType<Transform>().Select(t => t.root).Distinct().ToList();
+        names = roots.SelectMany(r => r.GetComponentsInChildren<Transform>(true)).GroupBy(t => Copied(t.name)).ToDictionary(g => g.Key, g => g.Count());
         void Put(string key, string value)
         {
             if (!string.IsNullOrEmpty(value)) lines[key] = value.Replace("\n", " | ");
@@ -28,7 +34,7 @@ public static class Snapshot
             if (Visible(text.gameObject) && text.GetComponentInParent<Stage>() == null && text.transform.parent?.GetComponent<Button>() == null)
                 Put("text " + Key(text.gameObject), text.text);
         foreach (var image in Object.FindObjectsOfType<Image>())
-            if (image.sprite != null && image.sprite.name != "Button" && Visible(image.gameObject))
+            if (image.enabled && image.sprite != null && image.sprite.name != "Button" && Visible(image.gameObject))
                 Put("image " + Key(image.gameObject), image.sprite.name);
         foreach (var sprite in Object.FindObjectsOfType<SpriteRenderer>())
             if (sprite.sprite != null && sprite.GetComponent<Stage>() == null && sprite.GetComponentInParent<Stage>() == null)
@@ -41,16 +47,37 @@ public static class Snapshot
         if (UnityEngine.Camera.main != null) Put("camera viewport", UnityEngine.Camera.main.rect.ToString());
         Put("gui", string.Join(", ", Host.GuiLabels));
         Put("opened url", Host.OpenedUrls.LastOrDefault());
+        Put("shared", Facebook.Unity.FB.SharedLink);
+        Put("interstitials", GoogleMobileAds.Api.InterstitialAd.ShownCount.ToString());
+        var indicator = GameObject.FindGameObjectWithTag("ConnectionIndicator");
+        if (indicator != null) Put("connection indicator", indicator.transform.localPosition.y > Scenes.IndicatorRestY + 1 ? "shown" : "hidden");
         return lines;
     }
 
-    /// <summary>The name, behind its parent's for the names repeated in a scene (slot parts, customer parts).</summary>
+    /// <summary>
+    /// The name; a name repeated in the scene (copies' "(Clone)" aside) goes behind its parents' up
+    /// to the nearest one whose name is unique, and siblings of one name are numbered
+    /// ("Bag Slot 0/Item(Clone)/Amount").
+    /// </summary>
     static string Key(GameObject go)
     {
-        var parent = go.transform.parent;
-        bool repeated = Object.FindObjectsOfType<Transform>().Select(t => t.root).Distinct()
-            .SelectMany(r => r.GetComponentsInChildren<Transform>(true)).Count(t => t.name == go.name) > 1;
-        return repeated && parent != null ? parent.name + "/" + go.name : go.name;
+        var t = go.transform;
+        string key = Numbered(t);
+        while (names[Copied(t.name)] > 1 && t.parent != null)
+        {
+            t = t.parent;
+            key = Numbered(t) + "/" + key;
+        }
+        return key;
+    }
+
+    static string Copied(string name) => name.Replace("(Clone)", "");
+
+    static string Numbered(Transform t)
+    {
+        var siblings = t.parent != null ? Enumerable.Range(0, t.parent.childCount).Select(t.parent.GetChild).ToList() : roots;
+        var same = siblings.Where(s => s.name == t.name).ToList();
+        return same.Count > 1 ? t.name + "[" + (same.IndexOf(t) + 1) + "]" : t.name;
     }
 
     static bool Visible(GameObject go)

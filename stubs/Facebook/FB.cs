@@ -89,11 +89,15 @@ namespace Facebook.Unity
 
         public static bool IsLoggedIn => AccessToken.CurrentAccessToken != null;
 
+        /// <summary>The last link shared (the example shows it).</summary>
+        public static string SharedLink { get; private set; }
+
         internal static void Reset()
         {
             IsInitialized = false;
             AccessToken.CurrentAccessToken = null;
             posts = 0;
+            SharedLink = null;
             appEvents.Clear();
         }
 
@@ -126,6 +130,7 @@ namespace Facebook.Unity
             Answer(callback, () =>
             {
                 string postId = AccountId + "_" + ++posts;
+                SharedLink = contentURL.ToString();
                 return new Result { PostId = postId, RawResult = Json(new { postId, link = contentURL.ToString() }) };
             });
         }

@@ -1,15 +1,15 @@
 // Stand-in for the game's GameSparks server (not its code; the server can't be had): it signs a
 // player in by the Facebook stand-in's access token and keeps, per player, what the events SAVE_DATA,
-// SetReachedLevel and ScoreLevel store, and the game version SET_GAMEVER stores, in memory; LOAD_DATA,
-// GetReachedLevel, GET_GAMEVER and the leaderboard give it back. Asking for something never stored
-// answers with an error.
+// SetReachedLevel and ScoreLevel store, and the game version that SET_GAMEVER or the keeper
+// (SetGameVersion) stores, in memory; LOAD_DATA, GetReachedLevel, GET_GAMEVER and the leaderboard
+// give it back. Asking for something never stored answers with an error.
 using System.Collections.Generic;
 using System.Linq;
 using Facebook.Unity;
 
 namespace GameSparks.Core
 {
-    internal static class Server
+    public static class Server
     {
         sealed class Player
         {
@@ -40,6 +40,9 @@ namespace GameSparks.Core
             gameVersion = null;
             session = null;
         }
+
+        /// <summary>What the server's keeper does: stores the game version that GET_GAMEVER gives back.</summary>
+        public static void SetGameVersion(string version) => gameVersion = version;
 
         internal static GSObject Answer(string requestType, GSData request)
         {

@@ -70,7 +70,7 @@ namespace GoogleMobileAds.Api
     {
         bool loaded, destroyed;
 
-        /// <summary>Test hook: how many interstitials were shown since start-up.</summary>
+        /// <summary>How many interstitials were shown since start-up (the example and tests read it).</summary>
         public static int ShownCount { get; private set; }
 
         public InterstitialAd(string adUnitId) { }
