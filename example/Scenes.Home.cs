@@ -26,7 +26,7 @@ public static partial class Scenes
         home.TitleScreenCanvas = UI("Title Canvas", canvas, 0, 0, 1080, 1920);
         home.TitleScreen = UI("Title Screen", home.TitleScreenCanvas, 0, 0, 1080, 1920);
         var intro = home.TitleScreen.Add<PlayButtonAnimation>();
-        Label("Title Text", home.TitleScreen, "Food Cart Rush", 0, 300);
+        Label("Title Text", home.TitleScreen, "Title", 0, 300);
         var play = Btn("Play Button", home.TitleScreen, 0, -300, home, "CloseTitleScreen");
         play.interactable = false;
         play.gameObject.Add<Animator>().enabled = false;

@@ -45,14 +45,14 @@ public class ModalPanel : MonoBehaviour
     }
 
     /// <summary>
-    /// MessageType must be exactly "YesNoCancel", "YesNo" or "Ok". Any other value leaves the
-    /// buttons as the previous call set them. IconPic is shown only when IconActive is true.
+    /// MessageType is "YesNoCancel", "YesNo" or "Ok"; left out, it is "YesNo" when a Yes action is
+    /// given and "Ok" otherwise. Any other value leaves the buttons as the previous call set them.
+    /// IconPic is shown only when IconActive is true.
     /// </summary>
     public void MessageBox(Sprite IconPic,string Title, string Question,
         UnityAction YesEvent = null, UnityAction NoEvent = null, UnityAction CancelEvent = null,
         UnityAction OkEvent = null, bool IconActive = false, string MessageType = null)
     {
-        // Calls without a type ask Yes/No when they pass a Yes action, and are plain notices otherwise.
         MessageType = MessageType ?? (YesEvent == null ? "Ok" : "YesNo");
         ModalPanelObject.SetActive(true);
         TheSoundManager.Instance.PlaySfx("Menu3A");

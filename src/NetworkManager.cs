@@ -21,7 +21,13 @@ public class NetworkManager : MonoBehaviour
     /// <summary>
     /// The level sync goes through the same object.
     /// </summary>
-    public static NetworkManager dataManager => THIS;
+    public static NetworkManager dataManager
+    {
+        get
+        {
+            return THIS;
+        }
+    }
 
     public bool IsLoggedIn { get; private set; }
 
@@ -58,7 +64,10 @@ public class NetworkManager : MonoBehaviour
     /// </summary>
     public void SaveDataToDB(string json)
     {
-        if (!IsLoggedIn) return;
+        if (!IsLoggedIn)
+        {
+            return;
+        }
         new LogEventRequest_SAVE_DATA().Set_UserJSON(json).Send(response => LogError("SAVE_DATA", response));
     }
 
@@ -67,13 +76,19 @@ public class NetworkManager : MonoBehaviour
     /// </summary>
     public void SetPlayerScore(int stageId, int score)
     {
-        if (!IsLoggedIn) return;
+        if (!IsLoggedIn)
+        {
+            return;
+        }
         new LogEventRequest_ScoreLevel().Set_Score(score).Set_Level(stageId.ToString()).Send(response => LogError("ScoreLevel", response));
     }
 
     public void SetPlayerLevel(int level)
     {
-        if (!IsLoggedIn) return;
+        if (!IsLoggedIn)
+        {
+            return;
+        }
         new LogEventRequest_SetReachedLevel().Set_Level(level).Send(response => LogError("SetReachedLevel", response));
     }
 
@@ -85,9 +100,15 @@ public class NetworkManager : MonoBehaviour
     {
         new LeaderboardDataRequest().Send(response =>
         {
-            if (LogError("Leaderboard", response)) return;
+            if (LogError("Leaderboard", response))
+            {
+                return;
+            }
             GameObject board = GameObject.Find("Leaderboard Text");
-            if (board == null) return;
+            if (board == null)
+            {
+                return;
+            }
             board.GetComponent<Text>().text = string.Join("\n", response.Data.Select(x => x.Rank + ". " + x.UserName + " " + x.Score));
         });
     }

@@ -40,11 +40,6 @@ public class StageData : ScriptableObject
     public void UpdateScore(int score)
     {
         StageModel model = DataManager.activeUser.stageList.FirstOrDefault(x => x.stageID == stageID);
-        if (model == null)
-        {
-            model = new StageModel { stageID = stageID };
-            DataManager.activeUser.stageList.Add(model);
-        }
         if (score <= Mathf.Max(highScore, model.highScore))
         {
             return;

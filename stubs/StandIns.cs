@@ -11,7 +11,6 @@ namespace UnityEngine
             global::AwaitExtensions.Reset();
             Advertisements.Advertisement.Reset();
             DigitalRuby.SoundManagerNamespace.SoundManager.Reset();
-            Assets.SimpleAndroidNotifications.NotificationManager.Reset();
             UI.Extensions.VRInputModule.Reset();
             Assets.Scripts.InternetConnection.Reset();
             GameSparks.Core.Server.Reset();

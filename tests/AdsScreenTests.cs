@@ -11,7 +11,6 @@ using Xunit;
 /// <summary>Issue 8: ads, when they come, in-house banners, screen fitting, connection indicator, helpers.</summary>
 public class AdsScreenTests
 {
-    static readonly string[] Seen = { "Home Tutorial", "Gameplay Tutorial", "Ice Tutorial", "How To Play" };
 
     static void Near(float expected, float actual) => Assert.InRange(actual, expected - 0.002f, expected + 0.002f);
 
@@ -19,13 +18,6 @@ public class AdsScreenTests
     {
         var r = Camera.main.rect;
         Near(x, r.x); Near(y, r.y); Near(w, r.width); Near(h, r.height);
-    }
-
-    /// <summary>A fresh process's screen shape: the boot camera's own CameraResolution reads it before GameManager sets it.</summary>
-    static void StartOn(int width, int height, params string[] seen)
-    {
-        GameManager.aspect = default;
-        Game.Start(Game.NewSave(), width, height, seen: seen);
     }
 
     static bool Shown(string name) => Host.FindActive(name) != null;
@@ -124,7 +116,7 @@ public class AdsScreenTests
     [Fact]
     public void BannersRotateInRealTimeScaledToTheBannerAndLinksOpenTheAppWhenInstalled()
     {
-        Game.Start(Game.NewSave(), seen: Seen);
+        Game.Start(Game.NewSave(), seen: Game.Seen);
         AdsBannerManager.Instance.RefreshInterval = 2f;
         Host.Click("Play Button");
         Host.Wait(0.2f);
@@ -160,12 +152,12 @@ public class AdsScreenTests
         foreach (var (w, h, aspect) in new[] { (1080, 1920, GameManager.CamAspectRatio.Aspect16by9), (1200, 1920, GameManager.CamAspectRatio.Aspect16by10),
             (1280, 1920, GameManager.CamAspectRatio.Aspect3by2), (1200, 1600, GameManager.CamAspectRatio.NotSupported) })
         {
-            StartOn(w, h);
+            Game.Start(Game.NewSave(), w, h);
             Assert.Equal(aspect, GameManager.aspect);
         }
         Viewport(0.125f, 0, 0.75f, 1);
 
-        StartOn(1080, 2400, Seen);
+        Game.Start(Game.NewSave(), 1080, 2400, seen: Game.Seen);
         Viewport(0, 0.1f, 1, 0.8f);
         var scaler = UnityEngine.Object.FindObjectOfType<CameraCanvasScaler>();
         scaler.referenceResolution = new Vector2(1080, 1080);
@@ -193,7 +185,7 @@ public class AdsScreenTests
     [Fact]
     public void ConnectionIndicatorSlidesInWhenStillOfflineAndOnEveryChange()
     {
-        Game.Start(Game.NewSave(), seen: Seen);
+        Game.Start(Game.NewSave(), seen: Game.Seen);
         var indicator = Host.FindActive("Connection Indicator").transform;
         var offline = Host.FindActive("Offline Image").GetComponent<Image>();
         Host.Wait(9f);

@@ -6,7 +6,8 @@ using Xunit;
 /// <summary>Issue 6: booster cards on Home, boosters in a round, ice, the gem and booster shops.</summary>
 public class BoosterShopTests
 {
-    static readonly string[] Seen = { "Home Tutorial", "Gameplay Tutorial", "How To Play" };
+    /// <summary>The ice tutorial is left to show.</summary>
+    static readonly string[] Seen = Game.Seen.Except(new[] { "Ice Tutorial" }).ToArray();
 
     /// <summary>Starts on the save, leaves the title screen and opens stage 1's detail.</summary>
     static void OpenStageOne(string save, System.Action<User> prepare = null)

@@ -22,17 +22,27 @@ public static class Game
         return folder;
     }
 
-    /// <summary>
-    /// Starts scene 0 on the folder and runs until Home is up; prepare sees the player before Home
-    /// loads (seen lists the tutorials marked done).
-    /// </summary>
-    public static void Start(string save, int width = 1080, int height = 1920, Action<User> prepare = null, params string[] seen)
+    /// <summary>The tutorials a player past the first rounds has seen.</summary>
+    public static readonly string[] Seen = { "Home Tutorial", "Gameplay Tutorial", "Ice Tutorial", "How To Play" };
+
+    /// <summary>Starts scene 0 on the folder as a fresh process does (also after a kill: no quit, no save).</summary>
+    public static void Boot(string save, int width = 1080, int height = 1920)
     {
+        GameManager.aspect = default; // the boot camera reads it before GameManager sets it
         Host.Reset(save);
         Host.SetScreen(width, height);
         Scenes.Register();
         Host.Start();
         Host.Step();
+    }
+
+    /// <summary>
+    /// Boots on the folder and runs until Home is up; prepare sees the player before Home loads
+    /// (seen lists the tutorials marked done).
+    /// </summary>
+    public static void Start(string save, int width = 1080, int height = 1920, Action<User> prepare = null, params string[] seen)
+    {
+        Boot(save, width, height);
         DataManager.activeUser.TutorialList.AddRange(seen);
         prepare?.Invoke(DataManager.activeUser);
         Host.Wait(1f);
@@ -41,7 +51,7 @@ public static class Game
     /// <summary>A new player past the tutorials and the title screen, on Home.</summary>
     public static void StartOnHome(Action<User> prepare = null)
     {
-        Start(NewSave(), prepare: prepare, seen: new[] { "Home Tutorial", "Gameplay Tutorial", "Ice Tutorial", "How To Play" });
+        Start(NewSave(), prepare: prepare, seen: Seen);
         Host.Click("Play Button");
         Host.Wait(1f);
     }

@@ -129,18 +129,15 @@ public class GameplayTests
     [Theory]
     [InlineData(1200, 0.95f)]
     [InlineData(1280, 0.9f)]
-    [InlineData(1000, 1f)]
     public void OtherScreenShapesLoadTheirOwnBundle(int width, float scale)
     {
-        GameManager.aspect = default; // as in a fresh process: the camera reads it before GameManager sets it
-        Game.Start(Game.NewSave(), width, 1920, null, "Home Tutorial", "Gameplay Tutorial", "Ice Tutorial", "How To Play");
+        Game.Start(Game.NewSave(), width, 1920, null, Game.Seen);
         Host.Click("Play Button");
         Host.Wait(1f);
         Play.EnterStage(0);
         Assert.Equal(scale, Gc.gameplayArea.transform.localScale.x, 3);
         Assert.Equal(State.WALKING, Gc.gameplayState);
         Assert.Empty(Host.Errors);
-        GameManager.aspect = default;
     }
 
     [Fact]

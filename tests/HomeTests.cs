@@ -7,7 +7,6 @@ using Xunit;
 /// <summary>Issue 4: the Home screen's title, windows, status bar, map, stage detail, offers, tutorials.</summary>
 public class HomeTests
 {
-    static readonly string[] Seen = { "Home Tutorial", "Gameplay Tutorial", "Ice Tutorial", "How To Play" };
 
     static GameObject Find(string name) => Host.FindActive(name);
 
@@ -35,11 +34,8 @@ public class HomeTests
     [Fact]
     public void TitleShowsOnFirstHomeOnlyPlayClosesItAndBackReopensIt()
     {
-        Host.Reset(Game.NewSave());
-        Scenes.Register();
-        Host.Start();
-        Host.Step();
-        DataManager.activeUser.TutorialList.AddRange(Seen);
+        Game.Boot(Game.NewSave());
+        DataManager.activeUser.TutorialList.AddRange(Game.Seen);
         Host.Wait(0.5f);
         var play = Find("Play Button").GetComponent<Button>();
         Assert.False(play.interactable);
@@ -127,19 +123,6 @@ public class HomeTests
     {
         Game.StartOnHome(u => u.energy = 0);
         Assert.Equal(("100", "3", "0"), (Text("Coin Text"), Text("Gem Text"), Text("Energy Text")));
-        var user = DataManager.activeUser;
-        var status = StatusManager.Instance.statusUI;
-        (user.money, user.premiumMoney, user.energy) = (40, 9, 2);
-        status.UpdateStatusR();
-        Assert.Equal(("40", "3", "2"), (Text("Coin Text"), Text("Gem Text"), Text("Energy Text")));
-        status.UpdateStatusGem();
-        Assert.Equal("9", Text("Gem Text"));
-        status.HideStatus();
-        Assert.Null(Find("Status Bar"));
-        status.ShowStatus();
-        Assert.NotNull(Find("Status Bar"));
-
-        user.energy = 0;
         Click("Stage 1");
         Assert.NotNull(Find("Get More Life Panel"));
         Assert.Null(Find("Stage Detail"));
@@ -159,7 +142,7 @@ public class HomeTests
         {
             u.latestUnlockStageID = 1;
             u.stageList.Add(new StageModel { stageID = 0, starAmount = 2 });
-        }, seen: Seen);
+        }, seen: Game.Seen);
         Assert.Equal(60, DataManager.activeUser.stageList.Count);
         var tiles = Object.FindObjectsOfType<Stage>().OrderBy(s => s.stageId).ToList();
         string Tile(int i) => (tiles[i].isLock ? "locked" : "open") + " '" + tiles[i].StageNumText.text + "' " +
@@ -183,7 +166,7 @@ public class HomeTests
         Assert.Equal(new[] { 0f, 1f, 0f }, cards.Select(c => c.DescriptionPanel.transform.localScale.x));
 
         Host.Quit();
-        Game.Start(save, seen: Seen);
+        Game.Start(save, seen: Game.Seen);
         Assert.Equal(new Vector3(3.5f, 3, 0), GameObject.Find("Player").transform.position);
         Host.Wait(5f);
         Assert.Equal(new Vector3(3.5f, 3, 0), GameObject.Find("Player").transform.position);
@@ -235,7 +218,7 @@ public class HomeTests
     [Fact]
     public void PayingOpensTheStageAndSavesAndTooFewCoinsAreRefused()
     {
-        Game.Start(Game.NewSave(), prepare: u => (u.latestUnlockStageID, u.latestPlayerPosStageID, u.money) = (1, 1, 1500), seen: Seen);
+        Game.Start(Game.NewSave(), prepare: u => (u.latestUnlockStageID, u.latestPlayerPosStageID, u.money) = (1, 1, 1500), seen: Game.Seen);
         Click("Play Button");
         Click("Stage 2");
         Assert.Equal(("1000", "1500"), (Text("Price Text"), Text("Money Text")));

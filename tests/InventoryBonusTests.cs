@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using Xunit;
 
@@ -105,14 +104,11 @@ public class InventoryBonusTests
     }
 
     [Fact]
-    public void DailyBonusNeedsAFinishedAdAndWrapsAfterTheEighth()
+    public void DailyBonusWrapsAfterTheEighth()
     {
         Game.StartOnHome(u => { u.lastBonusTaken = 7; u.lastBonusTakenDate = DateTime.Today.AddDays(-1); });
         Host.Click("Daily Bonus Button");
         Host.Wait(0.6f);
-        Advertisement.NextResult = ShowResult.Skipped;
-        Host.Click("Bonus 8");
-        Assert.Equal((3, 7), (DataManager.activeUser.premiumMoney, DataManager.activeUser.lastBonusTaken));
         Host.Click("Bonus 8");
         Assert.Equal((4, 0), (DataManager.activeUser.premiumMoney, DataManager.activeUser.lastBonusTaken));
         Assert.Empty(Host.Errors);

@@ -171,16 +171,13 @@ public class OnlineTests
     }
 
     [Fact]
-    public void ThePauseMenusShareSharesALinkAndCallsTheCallback()
+    public void ThePauseMenusShareSharesTheGamesLink()
     {
         Game.StartOnHome();
         Play.EnterStage(0);
         Click("Pause Button", 1f);
-        Click("Pause Share Button", 0);
-        bool shared = false;
-        FacebookManager.THIS.SetShareCallback(() => shared = true);
-        Host.Step();
-        Assert.True(shared);
+        Click("Pause Share Button", 0.2f);
+        Assert.Equal("https://studio.example/game", Facebook.Unity.FB.SharedLink);
         Assert.Empty(Host.Errors);
     }
 

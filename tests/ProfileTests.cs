@@ -8,15 +8,6 @@ public class ProfileTests
 {
     static string File64(string save) => Path.Combine(save, "64617461");
 
-    /// <summary>Restarts on the folder as after a killed process (no quit, no save).</summary>
-    static void Boot(string save)
-    {
-        Host.Reset(save);
-        Scenes.Register();
-        Host.Start();
-        Host.Step();
-    }
-
     [Theory]
     [InlineData(2.2f, 39, 3, 40, 7)]
     [InlineData(2.2f, 38, 9, 38, 9)]
@@ -42,16 +33,16 @@ public class ProfileTests
         Game.Start(save);
         DataManager.activeUser.money = 111;
         Host.Pause(true);
-        Boot(save);
+        Game.Boot(save);
         Assert.Equal(111, DataManager.activeUser.money);
         DataManager.activeUser.money = 222;
         Host.Focus(false);
-        Boot(save);
+        Game.Boot(save);
         Assert.Equal(222, DataManager.activeUser.money);
         DataManager.activeUser.money = 333;
         Host.Pause(false);
         Host.Focus(true);
-        Boot(save);
+        Game.Boot(save);
         Assert.Equal(222, DataManager.activeUser.money);
         Assert.Empty(Host.Errors);
     }
@@ -64,12 +55,12 @@ public class ProfileTests
         Host.Quit();
         File.Delete(File64(save));
         DataManager.activeUser = null;
-        Boot(save);
+        Game.Boot(save);
         Assert.Null(DataManager.activeUser);
         Assert.Contains(Host.Errors, e => e.Contains("DataManager.LoadUser"));
 
         File.WriteAllBytes(File64(save), new byte[64]);
-        Boot(save);
+        Game.Boot(save);
         Assert.Null(DataManager.activeUser);
         Assert.Contains(Host.Errors, e => e.Contains("DataManager.LoadUser"));
 

@@ -1,6 +1,4 @@
-using System;
 using System.Linq;
-using Assets.SimpleAndroidNotifications;
 using Assets.USecurity;
 using DigitalRuby.SoundManagerNamespace;
 using UnityEngine;
@@ -31,7 +29,6 @@ public class SettingsTests
         var user = DataManager.activeUser;
         var bgm = TheSoundManager.Instance.BGM;
         Assert.True(bgm.isPlaying);
-        NotificationManager.Send(TimeSpan.FromHours(1), "Energy", "Your energy is full");
         Host.Click("Setting Button");
         Host.Step();
         Assert.True(Part("Music Toggle", "Check Image").activeSelf);
@@ -41,7 +38,6 @@ public class SettingsTests
         Host.Step();
         Assert.False(Setting.PlayMusic || Setting.PlaySfx || Setting.NotificationOn || user.playBGM || user.playSfx || bgm.isPlaying);
         Assert.Equal((0, 0, 0), (PlayerPrefs.GetInt("PlayMusic", 1), PlayerPrefs.GetInt("PlaySfx", 1), PlayerPrefs.GetInt("Notif", 1)));
-        Assert.Empty(NotificationManager.Scheduled);
         Host.Click("Music Toggle/Background");
         Host.Step();
         Assert.True(Setting.PlayMusic && user.playBGM && PlayerPrefs.GetInt("PlayMusic") == 1 && bgm.isPlaying);

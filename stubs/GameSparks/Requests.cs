@@ -64,9 +64,6 @@ namespace GameSparks.Api.Responses
     public class AuthenticationResponse : GSTypedResponse
     {
         public AuthenticationResponse(GSData data) : base(data) { }
-
-        public string UserId => response.GetString("userId");
-
     }
 
     public class EndSessionResponse : GSTypedResponse
@@ -90,8 +87,6 @@ namespace GameSparks.Api.Responses
         public LeaderboardData(GSData data) { this.data = data; }
 
         public long? Rank => data.GetLong("rank");
-
-        public string UserId => data.GetString("userId");
 
         public string UserName => data.GetString("userName");
 

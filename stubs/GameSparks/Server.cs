@@ -54,7 +54,6 @@ namespace GameSparks.Core
                 session = account.Value.id;
                 if (!players.ContainsKey(session)) players[session] = new Player();
                 players[session].name = account.Value.name;
-                answer.Set("userId", session).Set("displayName", account.Value.name);
                 return answer;
             }
             if (session == null) return Error(answer, "authentication", "NOTAUTHORIZED");
@@ -116,9 +115,9 @@ namespace GameSparks.Core
         /// <summary>One entry per player who scored: the sum of the player's best score of each level, best first.</summary>
         static List<GSData> Leaderboard() =>
             players.Where(p => p.Value.bestScores.Count > 0)
-                .Select(p => (id: p.Key, p.Value.name, score: p.Value.bestScores.Values.Sum()))
+                .Select(p => (p.Value.name, score: p.Value.bestScores.Values.Sum()))
                 .OrderByDescending(e => e.score).ThenBy(e => e.name)
-                .Select((e, i) => new GSData().Set("rank", (long)(i + 1)).Set("userId", e.id).Set("userName", e.name).Set("score", e.score))
+                .Select((e, i) => new GSData().Set("rank", (long)(i + 1)).Set("userName", e.name).Set("score", e.score))
                 .ToList();
 
         static GSObject Error(GSObject answer, string name, string code)

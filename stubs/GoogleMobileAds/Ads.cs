@@ -1,6 +1,6 @@
-// Stand-in for Google Mobile Ads (not its code): no ad service here. Ads load at once; a banner
-// is shown once loaded unless hidden and reports the height an adaptive banner takes on this
-// screen; a shown interstitial closes at once (counted) and must be loaded again.
+// Stand-in for Google Mobile Ads (not its code): no ad service here. A banner reports the height
+// an adaptive banner takes on this screen; an interstitial loads at once, and a shown one closes at
+// once (counted) and must be loaded again.
 using System;
 using UnityEngine;
 
@@ -37,31 +37,20 @@ namespace GoogleMobileAds.Api
         }
     }
 
+    /// <summary>Loading, showing, hiding and destroying change nothing that anyone reads here.</summary>
     public class BannerView
     {
         readonly AdSize size;
-        bool visible = true;
 
         public BannerView(string adUnitId, AdSize adSize, AdPosition position) { size = adSize; }
 
-        public bool IsLoaded { get; private set; }
-        public bool IsDestroyed { get; private set; }
-        public bool IsShown => IsLoaded && visible && !IsDestroyed;
+        public void LoadAd(AdRequest request) { }
 
-        public void LoadAd(AdRequest request)
-        {
-            if (!IsDestroyed) IsLoaded = true;
-        }
+        public void Show() { }
 
-        public void Show() => visible = true;
+        public void Hide() { }
 
-        public void Hide() => visible = false;
-
-        public void Destroy()
-        {
-            IsDestroyed = true;
-            IsLoaded = false;
-        }
+        public void Destroy() { }
 
         public float GetHeightInPixels() => size.HeightInDp() * Screen.dpi / 160f;
     }

@@ -17,7 +17,6 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
-        public static float fixedDeltaTime = 0.02f;
 
         internal static void Advance(float dt)
         {
@@ -41,7 +40,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
     }
@@ -105,8 +103,6 @@ namespace UnityEngine
         internal static readonly List<string> errors = new List<string>();
         /// <summary>Messages are dropped; errors and exceptions are kept for Host.Errors.</summary>
         public static void Log(object message) { }
-
-        public static void LogWarning(object message) => Log(message);
 
         public static void LogError(object message)
         {

@@ -42,8 +42,6 @@ namespace UnityEngine.Events
         [SerializeField] List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
         [NonSerialized] internal List<Delegate> runtime = new List<Delegate>();
 
-        public int GetPersistentEventCount() => m_PersistentCalls.Count;
-
         public void SetPersistentListenerState(int index, UnityEventCallState state) => m_PersistentCalls[index].callState = state;
 
         /// <summary>Inspector wiring: call target's method (with the given argument, if any).</summary>
