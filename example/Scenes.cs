@@ -338,12 +338,13 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// The shop comes with Home, so Home's Shop Button is wired to it; ShopManager keeps the first
-    /// (a root) and later copies destroy themselves.
+    /// The shop comes with Home, so Home's Shop Button is wired to it. Its root is kept across loads;
+    /// ShopManager's Awake destroys the later copies, so the first one stays.
     /// </summary>
     static ShopManager Shop()
     {
         var canvas = Canvas("Shop Canvas", null);
+        UnityEngine.Object.DontDestroyOnLoad(canvas);
         var shop = canvas.Add<ShopManager>();
         var shopWindow = UI("Shop Window", canvas, active: false);
         Window(shopWindow);

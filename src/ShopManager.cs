@@ -42,7 +42,6 @@ public class ShopManager : MonoBehaviour
         {
             Destroy(gameObject);
         }
-        DontDestroyOnLoad(gameObject);
 
         // The close button and the window's own close action both call HideShop, so either path
         // runs the same slide-out.
