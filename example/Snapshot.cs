@@ -16,7 +16,7 @@ public static class Snapshot
     {
         var lines = new SortedDictionary<string, string>();
         roots = Object.FindObjectsOfType<Transform>().Select(t => t.root).Distinct().ToList();
-        names = roots.SelectMany(r => r.GetComponentsInChildren<Transform>(true)).GroupBy(t => Copied(t.name)).ToDictionary(g => g.Key, g => g.Count());
+        names = roots.SelectMany(r => r.GetComponentsInChildren<Transform>(true)).GroupBy(t => Original(t.name)).ToDictionary(g => g.Key, g => g.Count());
         void Put(string key, string value)
         {
             if (!string.IsNullOrEmpty(value)) lines[key] = value.Replace("\n", " | ");
@@ -63,7 +63,7 @@ public static class Snapshot
     {
         var t = go.transform;
         string key = Numbered(t);
-        while (names[Copied(t.name)] > 1 && t.parent != null)
+        while (names[Original(t.name)] > 1 && t.parent != null)
         {
             t = t.parent;
             key = Numbered(t) + "/" + key;
@@ -71,7 +71,7 @@ public static class Snapshot
         return key;
     }
 
-    static string Copied(string name) => name.Replace("(Clone)", "");
+    static string Original(string name) => name.Replace("(Clone)", "");
 
     static string Numbered(Transform t)
     {

@@ -186,7 +186,7 @@ public class BoosterShopTests
         Host.Key(KeyCode.Escape);
         Host.Wait(0.6f);
         Assert.Null(Host.FindActive("Shop Window"));
-        Assert.Equal("", string.Join("\n", Host.Errors));
+        Assert.Empty(Host.Errors);
     }
 
     [Fact]
