@@ -35,6 +35,7 @@ public static partial class Scenes
             Img("Wrong Indicator", order.gameObject, "Red", 0, 0, 250, 150, false);
             order.QuestionMark = Img("Question Mark", order.gameObject, "Question Mark", 80, 50, 40, 40, false).gameObject;
             order.ThinkingPanel = Img("Thinking Panel", order.gameObject, "Thinking", 0, 0, 200, 120, false).gameObject;
+            Set(order, "satisfactionGauge", Img("Satisfaction Gauge", order.gameObject, "Satisfaction", 0, -60, 200, 20, false));
         }
         var combo = UI("Combo", canvas, -400, 800).Add<ComboUI>();
         combo.CountText = Label("Combo Text", combo.gameObject);

@@ -278,7 +278,7 @@ public static partial class Scenes
             .Select(n => Clip(n, n.StartsWith("BGM") ? 3f : 0.5f)).ToList();
         var uiController = Obj("UI Controller", gm).Add<UIController>();
         Obj("Ads Manager", gm).Add<AdsManager>();
-        Obj("Booster Equip", gm).Add<BoosterEquip>();
+        Obj("Booster Equip").Add<BoosterEquip>();
         Obj("Network Manager", gm).Add<NetworkManager>();
         Obj("Facebook Manager", gm).Add<FacebookManager>();
         Obj("Scene Loader", gm).Add<SceneLoader>();

@@ -144,9 +144,9 @@ public class AdsBannerManager : MonoBehaviour
             }
             else
             {
-                // On a failed download the offline banners are appended again, so the list holds
-                // them twice.
-                _adsBannerList.AddRange(_offlineBannerList);
+                // On a failed download the offline banners that Awake has not listed yet are
+                // added.
+                _adsBannerList.AddRange(_offlineBannerList.Except(_adsBannerList));
                 IsReady = true;
             }
 

@@ -126,8 +126,8 @@ public class AssetLoader : MonoBehaviour
         // Load the asset bundle
         AssetBundle myLoadedAssetBundle = await AssetBundle.LoadFromFileAsync(Path.Combine(folderPath, bundleName));
 
-        // load the manifest
-        AssetBundle myLoadedassetBundleManifest = await AssetBundle.LoadFromFileAsync(Path.Combine(folderPath, bundleManifestPath));
+        // load the manifest, or reuse it when an earlier load left it loaded
+        AssetBundle myLoadedassetBundleManifest = AssetBundle.GetAllLoadedAssetBundles().FirstOrDefault(x => x.name == bundleManifestPath) ?? await AssetBundle.LoadFromFileAsync(Path.Combine(folderPath, bundleManifestPath));
         AssetBundleManifest mfst = await myLoadedassetBundleManifest.LoadAssetAsync<AssetBundleManifest>("AssetBundleManifest") as AssetBundleManifest;
 
         var depManifest = mfst;
@@ -137,8 +137,11 @@ public class AssetLoader : MonoBehaviour
         foreach (string dependency in dependencies)
         {
             // The result is not kept; the bundle only has to be loaded so the asset's references
-            // resolve.
-            AssetBundle loadedAssetBundle = await AssetBundle.LoadFromFileAsync(Path.Combine(folderPath, dependency));
+            // resolve, and one still loaded from an earlier call already does.
+            if (!AssetBundle.GetAllLoadedAssetBundles().Any(x => x.name == dependency))
+            {
+                AssetBundle loadedAssetBundle = await AssetBundle.LoadFromFileAsync(Path.Combine(folderPath, dependency));
+            }
         }
 
         // Load the asset object
@@ -199,8 +202,8 @@ public class AssetLoader : MonoBehaviour
 
         string bundleManifestPath = "AssetBundles";
 
-        // load the manifest
-        AssetBundle myLoadedassetBundleManifest = await AssetBundle.LoadFromFileAsync(Path.Combine(folderPath, bundleManifestPath));
+        // load the manifest, or reuse it when an earlier load left it loaded
+        AssetBundle myLoadedassetBundleManifest = AssetBundle.GetAllLoadedAssetBundles().FirstOrDefault(x => x.name == bundleManifestPath) ?? await AssetBundle.LoadFromFileAsync(Path.Combine(folderPath, bundleManifestPath));
         AssetBundleManifest mfst = await myLoadedassetBundleManifest.LoadAssetAsync<AssetBundleManifest>("AssetBundleManifest") as AssetBundleManifest;
 
         // Load the asset bundle
@@ -212,7 +215,10 @@ public class AssetLoader : MonoBehaviour
 
         foreach (string dependency in dependencies)
         {
-            AssetBundle loadedAssetBundle = await AssetBundle.LoadFromFileAsync(Path.Combine(folderPath, dependency));
+            if (!AssetBundle.GetAllLoadedAssetBundles().Any(x => x.name == dependency))
+            {
+                AssetBundle loadedAssetBundle = await AssetBundle.LoadFromFileAsync(Path.Combine(folderPath, dependency));
+            }
         }
 
         UnityEngine.Object myLoadedAsset = await myLoadedAssetBundle.LoadAssetAsync<GameObject>(assetName);

@@ -17,6 +17,8 @@ public class CharacterController : MonoBehaviour {
     private Animator cartAnim;
 
     private float charStartX;
+    // Set while the shrink, move and grow out of the cook pose play, so they start only once.
+    private bool isLeavingCook;
 
     private GameObject walkParticle;
     private GameObject cookParticle;
@@ -92,12 +94,14 @@ public class CharacterController : MonoBehaviour {
 
                     // Leaving the cook pose: shrink, move back to the start X, grow, and only then
                     // switch to walking.
-                    if (charaAnim.GetBool("isCooking"))
+                    if (charaAnim.GetBool("isCooking") && !isLeavingCook)
                     {
+                        isLeavingCook = true;
                         LeanTween.scale(character, new Vector3(0, 0), 0.1f).setOnComplete(() =>
                         {
                             LeanTween.scale(character, new Vector3(1, 1), 0.1f).setOnComplete(() =>
                             {
+                                isLeavingCook = false;
                                 charaAnim.SetBool("isCooking", false);
                                 charaAnim.SetBool("isWalking", true);
                                 cartAnim.SetBool("isMoving", true);

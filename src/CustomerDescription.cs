@@ -51,6 +51,8 @@ public class CustomerDescription : MonoBehaviour {
             // Closes once anything other than the card's own button is selected, or nothing is.
             if((EventSystem.current.currentSelectedGameObject != null && EventSystem.current.currentSelectedGameObject != _button.gameObject) || (EventSystem.current.currentSelectedGameObject == null))
             {
+                // Cleared at once so the close tween starts only once.
+                _isShowing = false;
                 CloseDescription();
             }
         }

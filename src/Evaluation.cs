@@ -30,6 +30,7 @@ public class Evaluation : MonoBehaviour {
 	// id for delayed call
 	int? waitFreeAdId = null;
 	private int _score = 0;
+	private int _stageID = 0;
 
 	void Awake() {
 		//Check if instance already exists
@@ -65,7 +66,8 @@ public class Evaluation : MonoBehaviour {
     }
 
 	/// <summary>
-	/// Score is kept in _score because UploadScore may run much later, after a login.
+	/// Score and stage are kept in _score and _stageID because UploadScore may run much later,
+	/// after a login and after another stage was chosen.
 	/// </summary>
 	public void EvaluateStage(int score, int goalScore) {
 		_score = score;
@@ -160,7 +162,7 @@ public class Evaluation : MonoBehaviour {
             }).setRepeat(starAmount);
         }
 
-		var _stageID = DataManager.choosenStageData.stageID;
+		_stageID = DataManager.choosenStageData.stageID;
 
 		if (isWin)
         {
@@ -224,7 +226,7 @@ public class Evaluation : MonoBehaviour {
     }
 
 	private void UploadScore() {
-		var stageId = DataManager.choosenStageData.stageID;
+		var stageId = _stageID;
 		NetworkManager.dataManager.SetPlayerLevel(DataManager.activeUser.latestUnlockStageID);
 		NetworkManager.THIS.SetPlayerScore(stageId, _score);
 		NetworkManager.OnLoginEvent -= UploadScore;

@@ -8,7 +8,9 @@ public class FBLogButton : MonoBehaviour {
 
     public void Login()
 	{
-        // SyncLevel unsubscribes itself at the end, so it handles only the next login event.
+        // SyncLevel unsubscribes itself at the end, so it handles only the next login event; a
+        // login that never came leaves it subscribed, so it is taken off before adding it again.
+        NetworkManager.OnLoginEvent -= SyncLevel;
         NetworkManager.OnLoginEvent += SyncLevel;
 		FacebookManager.THIS.CallFBLogin();
 	}

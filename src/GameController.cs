@@ -46,7 +46,8 @@ public class GameController : MonoBehaviour
     public List<List<Dictionary<IngredientModel, int>>> tapIngEachCustomerList = new List<List<Dictionary<IngredientModel, int>>>();
     /// <summary>
     /// Parallel to currentCustomerList. Every Add and Remove on the customer list must be mirrored
-    /// here, in orderFulfilledList and in ingEachCustomerList, or the indexes drift apart.
+    /// here, in orderFulfilledList, in ingEachCustomerList and in tapIngEachCustomerList, or the
+    /// indexes drift apart.
     /// </summary>
     public List<int> wrongCountEachCust = new List<int>();
     float custDuration = 0;
@@ -431,8 +432,9 @@ public class GameController : MonoBehaviour
             int index = currentCustomerList.IndexOf(customerLeftList[i]);
             currentCustomerList.Remove(customerLeftList[i]);
             ingEachCustomerList.Remove(ingEachCustomerList[index]);
-            orderFulfilledList.Remove(orderFulfilledList[index]);
-            wrongCountEachCust.Remove(wrongCountEachCust[index]);
+            tapIngEachCustomerList.RemoveAt(index);
+            orderFulfilledList.RemoveAt(index);
+            wrongCountEachCust.RemoveAt(index);
             LeanPool.Despawn(customerLeftList[i], 0);
         }
         //reset all
@@ -722,9 +724,9 @@ public class GameController : MonoBehaviour
                 {
                     TheSoundManager.Instance.PlaySfx("Item5A");
                     choosenCustomer.PlayCustomerVoice(2);
-                    float tierMultiplier = 1;
+                    float tierMultiplier = 0.5f;
                     // Less remaining patience lowers the tier: above 0.375 gives 0.75, above 0.2
-                    // gives 0.66, above 0.125 gives 0.6, and anything lower keeps 1.
+                    // gives 0.66, above 0.125 gives 0.6, and anything lower keeps 0.5.
                     float patienceFraction = choosenCustomer.patienceTime / choosenCustomer.patience;
                     if (patienceFraction > 0.375f)
                     {
@@ -759,8 +761,9 @@ public class GameController : MonoBehaviour
                     // next customer becomes index 0.
                     currentCustomerList.Remove(choosenCustomer.gameObject);
                     ingEachCustomerList.Remove(ingEachCustomerList[currentCustIndex]);
-                    orderFulfilledList.Remove(orderFulfilledList[currentCustIndex]);
-                    wrongCountEachCust.Remove(wrongCountEachCust[currentCustIndex]);
+                    tapIngEachCustomerList.RemoveAt(currentCustIndex);
+                    orderFulfilledList.RemoveAt(currentCustIndex);
+                    wrongCountEachCust.RemoveAt(currentCustIndex);
                     GameObject tempChoosen = choosenCustomer.gameObject;
                     // Despawning is delayed by 1s so the leaving customer stays visible while the
                     // order UI updates.
@@ -874,7 +877,7 @@ public class GameController : MonoBehaviour
                     LeanTween.value(gameObject, (Vector3 val) =>
                     {
                         panel.GetComponent<RectTransform>().localPosition = val;
-                    }, pos, new Vector3(0, 1567, 0), 0.5f).setEaseInOutBack().setUseEstimatedTime(true).setOnComplete(() =>
+                    }, panel.GetComponent<RectTransform>().localPosition, new Vector3(0, 1567, 0), 0.5f).setEaseInOutBack().setUseEstimatedTime(true).setOnComplete(() =>
                     {
                         PausePanel.SetActive(false);
                         Time.timeScale = 1;

@@ -145,7 +145,8 @@ public class GameManager : MonoBehaviour
                         LeanTween.delayedCall(3.0f, () =>
                         {
                             HomeManager hm = GameObject.FindObjectOfType<HomeManager>();
-                            hm.ShowPremiumOffer();
+                            if (hm != null)
+                                hm.ShowPremiumOffer();
                         });
                     }
                 }

@@ -65,12 +65,13 @@ public class IceController : MonoBehaviour
 
         //apear tutorial first
         var anyMatchTutorial = DataManager.activeUser.TutorialList.Any(x => x == "Ice Tutorial");
-        // Until the ice tutorial has been seen, the first spawn always uses row 0's blocks, even
-        // though the passed row is still recorded as active below.
+        // Until the ice tutorial has been seen, the first spawn always uses row 0's blocks, and
+        // row 0 is recorded as active below.
         if(anyMatchTutorial == false)
         {
             start = 0;
             end = 4;
+            row = 0;
         }
 
         var icesq = LeanTween.sequence();

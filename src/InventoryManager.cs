@@ -123,8 +123,8 @@ public class InventoryManager : MonoBehaviour
                 itemToAdd.premiumPrice = item.premiumPrice;
                 itemToAdd.description = item.description;
                 itemToAdd.amount = temp[i].itemObj.GetComponent<ItemData>().amount;
-                // Needs a sprite; an item loaded with no matching sprite has none here.
-                itemToAdd.spriteName = item.itemSprite.name;
+                // An item loaded with no matching sprite has none here and is saved without a name.
+                itemToAdd.spriteName = item.itemSprite != null ? item.itemSprite.name : null;
                 itemToAdd.slotID = temp[i].slotID;
                 itemToAdd.slotType = temp[i].type;
 

@@ -108,9 +108,10 @@ public class ItemData : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
                                     {
                                         // With no stack to merge into, the item goes to the
                                         // lowest-numbered empty bag slot, whatever slot it was
-                                        // dropped on.
+                                        // dropped on, or back to its equip slot when the bag is
+                                        // full.
                                         Slot nextPlaceSlot = FindObjectsOfType<Slot>().Select(x => x).Where(x => x.itemObj == null && x.type == Slot.SlotType.INVENTORY).OrderBy(x => x.slotID).ToList().FirstOrDefault();
-                                        slotDestination = nextPlaceSlot;
+                                        slotDestination = nextPlaceSlot != null ? nextPlaceSlot : originalSlot;
                                     }
                                     
                                     
@@ -151,7 +152,14 @@ public class ItemData : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
                                             {
                                                 // With no matching stack, a one-unit copy of the
                                                 // replaced item goes to the first empty bag slot.
+                                                // With none free, nothing is swapped and the
+                                                // dragged item goes back to its bag slot.
                                                 Slot copySlot = FindObjectsOfType<Slot>().Select(x => x).Where(x => x.itemObj == null && x.slotID != originalSlot.slotID && x.type == Slot.SlotType.INVENTORY).OrderBy(x => x.slotID).ToList().FirstOrDefault();
+                                                if (copySlot == null)
+                                                {
+                                                    slotDestination = originalSlot;
+                                                    break;
+                                                }
                                                 GameObject itemObj = Instantiate(slotDestination.itemObj);
                                                 itemObj.GetComponent<ItemData>().amount = 1;
                                                 itemObj.transform.SetParent(copySlot.transform);

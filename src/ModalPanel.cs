@@ -110,7 +110,7 @@ public class ModalPanel : MonoBehaviour
             Button1.onClick.RemoveAllListeners();
             Button1.onClick.AddListener(OkEvent);
             Button1.onClick.AddListener(ClosePanel);
-            Button1.GetComponentInChildren<Text>().text = Lean.Localization.LeanLocalization.GetTranslationText("Yes");
+            Button1.GetComponentInChildren<Text>().text = Lean.Localization.LeanLocalization.GetTranslationText("Ok");
             Button2.onClick.RemoveAllListeners();
             Button3.onClick.RemoveAllListeners();
 

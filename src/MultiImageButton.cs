@@ -38,10 +38,13 @@ public class MultiImageButton : Button
             case Selectable.SelectionState.Pressed:
                 tintColor = colors.pressedColor;
                 break;
+            case Selectable.SelectionState.Selected:
+                tintColor = colors.selectedColor;
+                break;
             case Selectable.SelectionState.Disabled:
                 tintColor = colors.disabledColor;
                 break;
-            // Any other state, such as Selected, tints black.
+            // Any other state tints black.
             default:
                 tintColor = Color.black;
                 break;

@@ -16,7 +16,7 @@ public class OrderUI : MonoBehaviour
     public GameObject ThinkingPanel;
     private Image faceIcon;
     private Image gaugeImage;
-    private Image satisfactionGauge;
+    [SerializeField] private Image satisfactionGauge;
     private Image wrongIndicator;
 
     /// <summary>
@@ -223,8 +223,9 @@ public class OrderUI : MonoBehaviour
             LeanTween.value(gameObject, val => wrongIndicator.color = val, new Color(wrongIndicator.color.r,wrongIndicator.color.g,wrongIndicator.color.b,0), new Color(wrongIndicator.color.r,wrongIndicator.color.g,wrongIndicator.color.b,0.5f),0.07f).setLoopPingPong(2).setOnComplete(
             ()=>
             {
-                // Face and sprite are restored only while customers remain in the current list.
-                if(GameController.Instance.currentCustomerList.Count > 0)
+                // Face and sprite are restored only while customers remain in the current list and
+                // the bubble still shows the customer that was flashed.
+                if(GameController.Instance.currentCustomerList.Count > 0 && customer == cust)
                 {
                     wrongIndicator.gameObject.SetActive(false);
                     wrong = false;

@@ -63,7 +63,7 @@ public class ParticleManager : MonoBehaviour
         GameObject temp = LeanPool.Spawn(targetParticle, targetParticle.transform.position, targetParticle.transform.rotation);
         temp.transform.position = particleZPos;
 
-        targetParticle.GetComponent<ParticleSystem>().Play();
+        temp.GetComponent<ParticleSystem>().Play();
 
         float duration = targetParticle.GetComponent<ParticleSystem>().main.duration + targetParticle.GetComponent<ParticleSystem>().main.startLifetime.constant;
 

@@ -53,8 +53,6 @@ public class Stage : MonoBehaviour
         {
             GetComponent<SpriteRenderer>().sprite = UnlockSprite;
         }
-        // OnDisable removes this handler, so a disabled tile stops reacting to logins.
-        NetworkManager.OnLoginEvent += SyncStage;
     }
     void SyncStage()
     {
@@ -85,7 +83,9 @@ public class Stage : MonoBehaviour
     }
     private void OnEnable()
     {
-        
+        // OnDisable removes this handler, so a disabled tile stops reacting to logins until it is
+        // enabled again.
+        NetworkManager.OnLoginEvent += SyncStage;
     }
     void OnDisable()
     {

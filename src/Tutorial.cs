@@ -68,7 +68,10 @@ public class Tutorial : MonoBehaviour
                 // Estimated (real) time is used so the delay still runs while timeScale is 0.
                 LeanTween.delayedCall(delayTime, () =>
                 {
-                    BlankScreen.SetActive(false);
+                    if (BlankScreen != null)
+                    {
+                        BlankScreen.SetActive(false);
+                    }
                     NextButton.SetActive(true);
                     TutorialPanels[0].SetActive(true);
                     // Pauses the game while the panels are up; CloseTutorial sets timeScale back
@@ -82,13 +85,17 @@ public class Tutorial : MonoBehaviour
                 LeanTween.delayedCall(delayTime, () =>
                 {
                     // A Window tutorial does not open itself. It only wires the buttons, and the
-                    // illustration sprite is read from localization under TutorialCode.
+                    // illustration sprite is read from localization under TutorialCode. Listeners
+                    // from an earlier enable are taken off first.
+                    OpenButton.onClick.RemoveListener(OpenTutorialWindow);
                     OpenButton.onClick.AddListener(OpenTutorialWindow);
                     OpenButton.onClick.AddListener(() =>
                     {
                         illustration.sprite = Lean.Localization.LeanLocalization.GetTranslationObject(TutorialCode) as Sprite;
                     });
+                    CloseButton.onClick.RemoveListener(CloseTutorial);
                     CloseButton.onClick.AddListener(CloseTutorial);
+                    NextButton.GetComponent<Button>().onClick.RemoveListener(NextPanel);
                     NextButton.GetComponent<Button>().onClick.AddListener(NextPanel);
                 }).setUseEstimatedTime(true);
                 break;

@@ -69,6 +69,14 @@ public class UIController : MonoBehaviour
                 break;
 
             case GameManager.GameState.GAMEPLAY:
+                score = GameController.Instance.score;
+                dishWrongIndicator = GameObject.Find("Dish Recipe Area").transform.Find("Wrong Indicator").GetComponent<Image>();
+                dishHolder = GameObject.Find("Dish Icon");
+                recipeHolderList = GameObject.FindGameObjectsWithTag("Recipe").OrderBy(x => x.name).ToList();
+
+                orderHolder = FindObjectsOfType<OrderUI>().OrderBy(x => x.gameObject.name).Select(x => x.gameObject).ToList();
+                clock = FindObjectOfType<ClockUI>();
+
                 UIObject.Add(score);
                 UIObject.Add(dishHolder);
                 UIObject.Add(dishWrongIndicator);
@@ -77,14 +85,6 @@ public class UIController : MonoBehaviour
                 UIObject.Add(scoreFill);
                 UIObject.Add(scoreText);
                 UIObject.Add(clock);
-
-                score = GameController.Instance.score;
-                dishWrongIndicator = GameObject.Find("Dish Recipe Area").transform.Find("Wrong Indicator").GetComponent<Image>();
-                dishHolder = GameObject.Find("Dish Icon");
-                recipeHolderList = GameObject.FindGameObjectsWithTag("Recipe").OrderBy(x => x.name).ToList();
-
-                orderHolder = FindObjectsOfType<OrderUI>().OrderBy(x => x.gameObject.name).Select(x => x.gameObject).ToList();
-                clock = FindObjectOfType<ClockUI>();
 
                 bool stillNull = UIObject.Any(x => x == null);
 

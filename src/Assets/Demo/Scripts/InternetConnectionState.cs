@@ -12,6 +12,7 @@ namespace Assets.Demo.Scripts
     public class InternetConnectionState : MonoBehaviour
     {
         private Image _connImage, _notConnImage;
+        private Action<bool> _onAvailableChanged;
 
         private void Awake()
         {
@@ -53,9 +54,8 @@ namespace Assets.Demo.Scripts
             LeanTween.delayedCall(0.5f, () =>
           {
 
-              // Subscribes on every OnEnable and never unsubscribes, so handlers pile up across
-              // re-enables.
-              InternetConnection.IsAvailableChanged += delegate (bool available)
+              // Subscribes on every OnEnable; OnDisable takes the handler off again.
+              InternetConnection.IsAvailableChanged += _onAvailableChanged = delegate (bool available)
               {
                   try
                   {
@@ -85,6 +85,11 @@ namespace Assets.Demo.Scripts
               };
           });
 
+        }
+
+        void OnDisable()
+        {
+            InternetConnection.IsAvailableChanged -= _onAvailableChanged;
         }
 
         // Use this for initialization
