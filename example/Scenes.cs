@@ -108,7 +108,7 @@ public static partial class Scenes
         for (Type t = target.GetType(); t != null; t = t.BaseType)
         {
             var f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-            if (f != null)
+            if (f != null && (f.IsPublic || f.IsDefined(typeof(SerializeField))))
             {
                 f.SetValue(target, value);
                 return;

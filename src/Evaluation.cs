@@ -30,7 +30,6 @@ public class Evaluation : MonoBehaviour {
 	// id for delayed call
 	int? waitFreeAdId = null;
 	private int _score = 0;
-	private int _stageID = 0;
 
 	void Awake() {
 		//Check if instance already exists
@@ -66,8 +65,7 @@ public class Evaluation : MonoBehaviour {
     }
 
 	/// <summary>
-	/// Score and stage are kept in _score and _stageID because UploadScore may run much later,
-	/// after a login and after another stage was chosen.
+	/// Score is kept in _score because UploadScore may run much later, after a login.
 	/// </summary>
 	public void EvaluateStage(int score, int goalScore) {
 		_score = score;
@@ -162,7 +160,7 @@ public class Evaluation : MonoBehaviour {
             }).setRepeat(starAmount);
         }
 
-		_stageID = DataManager.choosenStageData.stageID;
+		var _stageID = DataManager.choosenStageData.stageID;
 
 		if (isWin)
         {
@@ -226,7 +224,7 @@ public class Evaluation : MonoBehaviour {
     }
 
 	private void UploadScore() {
-		var stageId = _stageID;
+		var stageId = DataManager.choosenStageData.stageID;
 		NetworkManager.dataManager.SetPlayerLevel(DataManager.activeUser.latestUnlockStageID);
 		NetworkManager.THIS.SetPlayerScore(stageId, _score);
 		NetworkManager.OnLoginEvent -= UploadScore;

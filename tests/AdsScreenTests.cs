@@ -217,6 +217,7 @@ public class AdsScreenTests
         button.interactable = true;
         Assert.All(graphics, g => Assert.Equal(button.colors.normalColor, g.canvasRenderer.GetColor()));
         Host.Click("Offer Button");
+        Assert.All(graphics, g => Assert.Equal(button.colors.selectedColor, g.canvasRenderer.GetColor()));
         Host.Wait(0.5f);
         Assert.True(Shown("Premium Offer"));
         button.transition = Selectable.Transition.SpriteSwap;

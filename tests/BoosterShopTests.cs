@@ -126,7 +126,9 @@ public class BoosterShopTests
         Host.Click("Stage 2");
         Host.Wait(0.5f);
         Host.Click("Play Stage Button");
-        Host.Wait(14f);
+        Host.Wait(1f);
+        SceneTutorialManager.Instance.GetTutorial("Ice Tutorial").BlankScreen = null; // a State tutorial may have none
+        Host.Wait(13f);
         Assert.Equal(new[] { "Ice", "Ice", "Ice", "Ice", null }, Enumerable.Range(0, 5).Select(Ice));
         Assert.NotNull(Host.FindActive("Ice Tutorial"));
         TapIce(0);

@@ -141,6 +141,20 @@ public class GameplayTests
     }
 
     [Fact]
+    public void TheAssetLoaderLoadsAndInstantiatesAgainWhileTheManifestStaysLoaded()
+    {
+        Game.Boot(Game.NewSave());
+        for (int i = 0; i < 2; i++)
+        {
+            Assert.Contains(AssetLoader.LoadAssetObjectsAsync("prefabs-bundle.16by9").Result, o => o.name == "Character");
+            Assert.Equal("Character", AssetLoader.LoadAssetGameObjectAsync("prefabs-bundle.16by9", "Character").Result.name);
+            AssetLoader.InstantiateAssetAsync("prefabs-bundle.16by9", "Character");
+        }
+        Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<CharacterController>().Length);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
     public void CustomersArriveWithAllowedDishesThinkAWhileAndAreChosenByTheirOrder()
     {
         StartStage(2, s => s.undecidePercentage = 100, group: 3);
@@ -211,6 +225,10 @@ public class GameplayTests
     {
         StartStage(0, s => s.goalScore = 50, group: 2);
         var (first, second) = (Cust(0), Cust(1));
+        Host.Step();
+        UIController.Instance.UpdateSatisfactionUI();
+        Image Gauge(int i) => Order(i).Find("Satisfaction Gauge").GetComponent<Image>();
+        Assert.Equal((true, 1f, false), (Gauge(0).gameObject.activeSelf, Gauge(0).fillAmount, Gauge(2).gameObject.activeSelf));
         Assert.True(Host.Click("Shuffle Button"));
         Host.Wait(0.3f);
         var needs = Gc.ingEachCustomerList[0].Select(d => (model: d.Keys.First(), count: d.Values.First())).ToList();
@@ -273,6 +291,18 @@ public class GameplayTests
         float fraction = ServeOne();
         Assert.InRange(fraction, 0.2f, 0.375f);
         Assert.Equal(Mathf.RoundToInt(customer.choosenDish.price * 0.66f), Gc.score - before);
+
+        // Served with almost no patience left (the wrong tap ends the combo): the lowest tier, half the price.
+        Until(() => Gc.gameplayState == State.SELLING, 6);
+        customer = Gc.choosenCustomer;
+        Tap(Slot(false));
+        while (Gc.ingEachCustomerList[Gc.currentCustIndex].Sum(d => d.Values.First()) > 1) Tap(Slot(true));
+        var last = Slot(true);
+        float goal = Gc.score >= Gc.goalScore ? 0.5f : 1f;
+        before = Gc.score;
+        customer.patienceTime = customer.patience * 0.1f;
+        Tap(last);
+        Assert.Equal(Mathf.RoundToInt(customer.choosenDish.price * 0.5f * goal), Gc.score - before);
         Assert.Empty(Host.Errors);
     }
 
@@ -469,6 +499,8 @@ public class GameplayTests
     public void BackgroundsScrollAndRecycleWhileTheChefWalksThenCooksAndParticlesPlay()
     {
         Game.StartOnHome();
+        // With Play On Awake off, only Play starts a spawned copy of the tap particle.
+        GameManager.Instance.GetComponent<ParticleManager>().particleList.First(p => p.name == "Particle - Ingredient").GetComponent<ParticleSystem>().playOnAwake = false;
         Play.EnterStage(0);
         var bg = UnityEngine.Object.FindObjectOfType<BackgroundController>();
         bg.speed = 20;
@@ -507,6 +539,11 @@ public class GameplayTests
         Assert.Equal(slot.transform.position + new Vector3(0, 0, 0.2f), spark.transform.position);
         Host.Wait(1.1f);
         Assert.False(spark.gameObject.activeSelf);
+
+        // Leaving the cook pose shrinks and grows the chef once; then it walks at full size.
+        while (Gc.gameplayState == State.SELLING) Play.ServeCurrent();
+        Until(() => chef.GetComponent<Animator>().GetBool("isWalking"), 2);
+        for (int i = 0; i < 20; i++, Host.Step()) Assert.Equal(1f, chef.localScale.x);
         Assert.Empty(Host.Errors);
     }
 }

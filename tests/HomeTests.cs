@@ -290,10 +290,15 @@ public class HomeTests
         Assert.Contains("Home Tutorial", DataManager.activeUser.TutorialList);
 
         Click("Play Button");
+        // Enabled again, the window tutorial still wires each button once.
+        var help = Find("Help Tutorial");
+        help.SetActive(false);
+        help.SetActive(true);
+        Host.Wait(1f);
         Click("Help Button");
         Assert.Equal(Vector3.zero, Find("Help Window").transform.localPosition);
         Assert.Equal("How To Play - English", Sprite("Illustration"));
-        Click("Help Next Button", 0);
+        Click("Help Next Button", 0.6f);
         Assert.Null(Find("Help Page 1"));
         Assert.NotNull(Find("Help Page 2"));
         Click("Help Close Button");

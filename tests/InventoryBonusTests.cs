@@ -69,6 +69,24 @@ public class InventoryBonusTests
         Assert.Empty(Host.Errors);
     }
 
+    [Fact]
+    public void AFullBagSendsUnequipsAndSwapsBackAndAnItemWithoutItsSpriteIsStillSaved()
+    {
+        string save = Game.NewSave();
+        Game.Start(save, prepare: u => u.items.AddRange(new[] { Item("Hat", 1, 1, 0), Item("Apron", 2, 1, 1), Item("Cap", 4, 1, 2), Item("Boot", 5, 1, 3), Item("Ladle", 3, 1, 0, Slot.SlotType.EQUIP) }));
+        // No Ladle stack and no free bag slot: unequipping and equipping over it both leave things as they were.
+        Drag("Equip Slot 0", "Bag Slot 0");
+        Drag("Bag Slot 0", "Equip Slot 0");
+        Assert.Equal(("Item - Hat x1", "Item - Ladle x1"), (In("Bag Slot 0"), In("Equip Slot 0")));
+        // Cap and Boot match no sprite; the swap is saved with them at quit.
+        Drag("Bag Slot 0", "Bag Slot 1");
+        Host.Quit();
+        Assert.Empty(Host.Errors);
+
+        Game.Start(save);
+        Assert.Equal(new[] { "Apron", "Hat", "Cap", "Boot", "Ladle" }, DataManager.activeUser.items.OrderBy(i => i.slotType).ThenBy(i => i.slotID).Select(i => i.itemName));
+    }
+
     static bool Active(int bonus) => Host.FindActive("Bonus " + bonus).GetComponent<Button>().interactable;
 
     [Fact]
