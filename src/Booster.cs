@@ -93,9 +93,9 @@ public class Booster : MonoBehaviour
 
             // True when any booster on the shelf is already active, so only one booster can be
             // armed at a time.
-            bool anyNotActive = boosterUsed.Any(x => x.active == (true));
+            bool anyActive = boosterUsed.Any(x => x.active == (true));
 
-            if (!anyNotActive)
+            if (!anyActive)
             {
                 active = true;
                 switch (type)
@@ -152,8 +152,8 @@ public class Booster : MonoBehaviour
             // The clicked button's parent is named after the customer's index in
             // currentCustomerList; a non-numeric name parses to 0.
             GameObject clickedCust = EventSystem.current.currentSelectedGameObject.transform.parent.gameObject;
-            int.TryParse(clickedCust.name, out int clickedName);
-            GameController.Instance.currentCustomerList[clickedName].GetComponent<Customer>().IncreasePatienceTime(effect);
+            int.TryParse(clickedCust.name, out int clickedIndex);
+            GameController.Instance.currentCustomerList[clickedIndex].GetComponent<Customer>().IncreasePatienceTime(effect);
 
             List<GameObject> cusBtnObj = GameObject.FindGameObjectsWithTag("CustomerButton").ToList();
             for (int i = 0; i < cusBtnObj.Count; i++)
@@ -186,8 +186,8 @@ public class Booster : MonoBehaviour
     /// </summary>
     void ChangeIngredient()
     {
-        int custID = GameController.Instance.currentCustIndex;
-        Dictionary<IngredientModel, int> listIng = GameController.Instance.ingEachCustomerList[custID].Select(x => x).Where(x => x.Select(y => y).Where(y => y.Value > 0).FirstOrDefault().Value > 0).ToList().FirstOrDefault();
+        int custIndex = GameController.Instance.currentCustIndex;
+        Dictionary<IngredientModel, int> listIng = GameController.Instance.ingEachCustomerList[custIndex].Select(x => x).Where(x => x.Select(y => y).Where(y => y.Value > 0).FirstOrDefault().Value > 0).ToList().FirstOrDefault();
         List<GameObject> ingredient = GameController.Instance.ingredientList;
 
         for (int i = 0; i < ingredient.Count; i++)

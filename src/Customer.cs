@@ -124,8 +124,8 @@ public class Customer : MonoBehaviour {
     }
     public void IncreasePatienceTime(float percent)
     {
-        float decreaseTime = (percent / 100f) * patience;
-        patienceTime += decreaseTime;
+        float increaseTime = (percent / 100f) * patience;
+        patienceTime += increaseTime;
         patienceTime = Mathf.Clamp(patienceTime, 0, patience);
     }
 }

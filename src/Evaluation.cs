@@ -160,7 +160,7 @@ public class Evaluation : MonoBehaviour {
             }).setRepeat(starAmount);
         }
 
-		var _stageID = DataManager.choosenStageData.stageID;
+		var stageId = DataManager.choosenStageData.stageID;
 
 		if (isWin)
         {
@@ -169,7 +169,7 @@ public class Evaluation : MonoBehaviour {
 
 			//Update DB
 			if (NetworkManager.THIS.IsLoggedIn) {
-				NetworkManager.THIS.SetPlayerScore(_stageID, score);
+				NetworkManager.THIS.SetPlayerScore(stageId, score);
 			} else {
 				// When not logged in, the upload waits for the next login; UploadScore
 				// unsubscribes itself so it runs only once.
@@ -234,17 +234,17 @@ public class Evaluation : MonoBehaviour {
 		ContinuePanel.SetActive(true);
 
 		GameObject continueDialog = ContinuePanel.transform.Find("Continue Dialog Panel").gameObject;
-        Vector3 continueHiddenScale = continueDialog.GetComponent<RectTransform>().localPosition;
+        Vector3 startPosition = continueDialog.GetComponent<RectTransform>().localPosition;
         // Slides from wherever HideContinuePanel left the dialog; estimated time keeps the tween
         // moving even when time scale is zero.
-        LeanTween.value(this.gameObject, val => { continueDialog.GetComponent<RectTransform>().localPosition = val; }, continueHiddenScale, new Vector3(0, 0, 0), 0.5f).setEaseInOutBack().setUseEstimatedTime(true);
+        LeanTween.value(this.gameObject, val => { continueDialog.GetComponent<RectTransform>().localPosition = val; }, startPosition, new Vector3(0, 0, 0), 0.5f).setEaseInOutBack().setUseEstimatedTime(true);
 	}
 
     public void HideContinuePanel() {
         GameObject continueDialog = ContinuePanel.transform.Find("Continue Dialog Panel").gameObject;
-        Vector3 continueHiddenScale = continueDialog.GetComponent<RectTransform>().localPosition;
+        Vector3 startPosition = continueDialog.GetComponent<RectTransform>().localPosition;
         // The window is deactivated and unregistered only after the slide-out ends.
-        LeanTween.value(this.gameObject, val => { continueDialog.GetComponent<RectTransform>().localPosition = val; }, continueHiddenScale, new Vector3(0, 1433, 0), 0.5f).setEaseInOutBack().setUseEstimatedTime(true).setOnComplete(() => {
+        LeanTween.value(this.gameObject, val => { continueDialog.GetComponent<RectTransform>().localPosition = val; }, startPosition, new Vector3(0, 1433, 0), 0.5f).setEaseInOutBack().setUseEstimatedTime(true).setOnComplete(() => {
 			ContinuePanel.SetActive(false);
             WindowManager.Instance.RemoveWindow(ContinuePanel.GetComponent<WindowElement>());
         });

@@ -58,7 +58,7 @@ public class GameController : MonoBehaviour
     /// <summary>
     /// The state saved on pause, so that resuming restores it instead of leaving START in place.
     /// </summary>
-    GameplayState currentState;
+    GameplayState stateBeforePause;
 
     public float undecidePercentage = 25;
     float minThinkingTime = 15f;
@@ -322,10 +322,10 @@ public class GameController : MonoBehaviour
         character = LeanPool.Spawn(character, character.transform.position, Quaternion.identity);
         // The cart and wheel sprites are chosen by the names stored in characterData. A missing
         // sprite makes [0] throw.
-        var spriteList = prefabsObjList.Select(x => x).Where(x => x.GetType() == typeof(Sprite) && x.name == DataManager.Instance.characterData.cartSpriteName).Cast<Sprite>().ToList();
-        Sprite cartSprite = spriteList[0];
-        var spriteList1 = prefabsObjList.Select(x => x).Where(x => x.GetType() == typeof(Sprite) && x.name == DataManager.Instance.characterData.wheelSpriteName).Cast<Sprite>().ToList();
-        Sprite wheelSprite = spriteList1[0];
+        var cartSpriteList = prefabsObjList.Select(x => x).Where(x => x.GetType() == typeof(Sprite) && x.name == DataManager.Instance.characterData.cartSpriteName).Cast<Sprite>().ToList();
+        Sprite cartSprite = cartSpriteList[0];
+        var wheelSpriteList = prefabsObjList.Select(x => x).Where(x => x.GetType() == typeof(Sprite) && x.name == DataManager.Instance.characterData.wheelSpriteName).Cast<Sprite>().ToList();
+        Sprite wheelSprite = wheelSpriteList[0];
         GameObject cart = character.transform.Find("Cart").gameObject;
         cart.GetComponent<SpriteRenderer>().sprite = cartSprite;
         cart.transform.Find("Wheel").GetComponent<SpriteRenderer>().sprite = wheelSprite;
@@ -373,13 +373,13 @@ public class GameController : MonoBehaviour
         AdsManager.Instance.HideBannerAds();
     }
 
-    public void ChooseCustomer(int num)
+    public void ChooseCustomer(int customerIndex)
     {
         // Out-of-range indexes are ignored, so tapping an empty queue slot does nothing.
-        if (currentCustomerList.Count > num)
+        if (currentCustomerList.Count > customerIndex)
         {
-            currentCustIndex = num;
-            choosenCustomer = currentCustomerList[num].GetComponent<Customer>();
+            currentCustIndex = customerIndex;
+            choosenCustomer = currentCustomerList[customerIndex].GetComponent<Customer>();
             int randVoice = UnityEngine.Random.Range(0, 2);
             choosenCustomer.PlayCustomerVoice(randVoice);
             choosenCustomer.orderVoice = true;
@@ -422,7 +422,7 @@ public class GameController : MonoBehaviour
         // The first leaver's slot is read before any removal, because the order UI is refreshed
         // for that slot at the end.
         int leftCustIndex = currentCustomerList.IndexOf(customerLeftList[0]);
-        bool resetCustom = customerLeftList.Any(x => x.gameObject.name == choosenCustomer.gameObject.name);
+        bool chosenCustomerLeft = customerLeftList.Any(x => x.gameObject.name == choosenCustomer.gameObject.name);
         // The selected customer is captured before removal so its new index can be found
         // afterward, when it stays.
         GameObject currentCust = currentCustomerList[currentCustIndex];
@@ -441,12 +441,12 @@ public class GameController : MonoBehaviour
         UIController.Instance.ClearRecipe();
         if (currentCustomerList.Count > 0)
         {
-            if (resetCustom)
+            if (chosenCustomerLeft)
             {
                 choosenCustomer = currentCustomerList[0].GetComponent<Customer>();
                 currentCustIndex = 0;
             }
-            else if (!resetCustom)
+            else if (!chosenCustomerLeft)
             {
                 currentCustIndex = currentCustomerList.IndexOf(currentCust);
                 choosenCustomer = currentCustomerList[currentCustIndex].GetComponent<Customer>();
@@ -500,48 +500,48 @@ public class GameController : MonoBehaviour
                         maxIndexList.Add(-1);
                     }
                 }
-                List<IngredientModel> grouplist1 = new List<IngredientModel>();
+                List<IngredientModel> neededIngList = new List<IngredientModel>();
                 for (int i = 0; i < groupList.Count; i++)
                 {
                     if (groupList[i] > 0)
                     {
-                        grouplist1.Add(mainIngList[i]);
+                        neededIngList.Add(mainIngList[i]);
                     }
                     else
                     {
-                        grouplist1.Add(null);
+                        neededIngList.Add(null);
                     }
                 }
                 // groupList.Max throws on an empty order, which sends control to the random
                 // fallback in catch.
                 int max = groupList.Max();
                 int maxIngredientIndex = maxIndexList[0];
-                List<IngredientModel> maxIngredients = new List<IngredientModel>();
+                List<IngredientModel> boardIngredients = new List<IngredientModel>();
                 //add dummy into a list
                 for (int i = 0; i < ingredientList.Count; i++)
                 {
-                    int random1 = UnityEngine.Random.Range(0, tempIngredientList.Count);
-                    maxIngredients.Add(tempIngredientList[random1]);
+                    int randomIndex = UnityEngine.Random.Range(0, tempIngredientList.Count);
+                    boardIngredients.Add(tempIngredientList[randomIndex]);
                 }
-                int grouIndex = 0;
+                int seededSlotCount = 0;
                 // The most needed ingredient gets ceil(max/2) guaranteed slots. For example, 5
                 // needed gives 3 slots and 1 needed gives 1.
                 for (int j = 0; j < Mathf.CeilToInt(max / 2f); j++)
                 {
                     // When the top ingredient is already complete, its slot falls back to the
                     // first ingredient still needed.
-                    if (grouplist1[maxIngredientIndex] == null)
+                    if (neededIngList[maxIngredientIndex] == null)
                     {
-                        grouplist1[maxIngredientIndex] = grouplist1.Select(x => x).Where(x => x != null).FirstOrDefault();
+                        neededIngList[maxIngredientIndex] = neededIngList.Select(x => x).Where(x => x != null).FirstOrDefault();
                     }
-                    maxIngredients[j] = grouplist1[maxIngredientIndex];
-                    grouIndex++;
+                    boardIngredients[j] = neededIngList[maxIngredientIndex];
+                    seededSlotCount++;
                 }
                 int groupControl = 1;
                 // The next-ranked ingredients also get ceil(count/2) slots each until four slots
                 // are seeded. An inner loop can push past four, e.g. 3 then 2 needed fills 2+1
                 // slots.
-                while (grouIndex < 4)
+                while (seededSlotCount < 4)
                 {
                     if (maxIndexList.Where(x => x != -1).Count() > groupControl)
                     {
@@ -549,8 +549,8 @@ public class GameController : MonoBehaviour
                         max = groupList[maxIngredientIndex];
                         for (int j = 0; j < Mathf.CeilToInt(max / 2f); j++)
                         {
-                            maxIngredients[grouIndex] = grouplist1[maxIngredientIndex];
-                            grouIndex++;
+                            boardIngredients[seededSlotCount] = neededIngList[maxIngredientIndex];
+                            seededSlotCount++;
                         }
                         groupControl++;
                     }
@@ -560,17 +560,17 @@ public class GameController : MonoBehaviour
                     }
                 }
                 // The shuffle scatters the seeded slots among the random ones across the board.
-                maxIngredients.Shuffle();
+                boardIngredients.Shuffle();
                 for (int i = 0; i < ingredientList.Count; i++)
                 {
-                    ingredientList[i].GetComponent<Ingredient>().ingredientData = maxIngredients[i];
+                    ingredientList[i].GetComponent<Ingredient>().ingredientData = boardIngredients[i];
                     ingredientList[i].GetComponent<Ingredient>().ChangeSprite();
                     ingredientList[i].gameObject.transform.localScale = new Vector3(0.5f, 0.5f);
                     // Each slot pops from half size to its resting scale over 0.2s.
                     LeanTween.scale(ingredientList[i], new Vector3(1.006503f, 1.006503f), 0.2f);
                 }
-                maxIngredients.Clear();
-                grouIndex = 0;
+                boardIngredients.Clear();
+                seededSlotCount = 0;
                 groupList.Clear();
                 mainIngList.Clear();
             }
@@ -604,8 +604,7 @@ public class GameController : MonoBehaviour
 
     float RandomCustomerDuration()
     {
-        float randDuration = UnityEngine.Random.Range(minCustDuration, maxCustDuration);
-        return randDuration;
+        return UnityEngine.Random.Range(minCustDuration, maxCustDuration);
     }
 
     /// <summary>
@@ -718,9 +717,9 @@ public class GameController : MonoBehaviour
                 }
                 // The bounds check guards against an index left past the end of the shrunken
                 // lists.
-                bool checkIndex = (currentCustIndex < orderFulfilledList.Count && orderFulfilledList[currentCustIndex]);
+                bool isOrderFulfilled = (currentCustIndex < orderFulfilledList.Count && orderFulfilledList[currentCustIndex]);
                 int tempCustIndex = currentCustIndex;
-                if (checkIndex)
+                if (isOrderFulfilled)
                 {
                     TheSoundManager.Instance.PlaySfx("Item5A");
                     choosenCustomer.PlayCustomerVoice(2);
@@ -822,17 +821,17 @@ public class GameController : MonoBehaviour
         }
     }
 
-    bool IsStageCustomer(GameObject x)
+    bool IsStageCustomer(GameObject prefab)
     {
         // A prefab counts as a stage customer only if it has a Customer component whose ID is
         // listed in stageData.
-        return x.GetComponent<Customer>() != null && stageData.customerUniqueIDList.Contains(x.GetComponent<Customer>().customerID);
+        return prefab.GetComponent<Customer>() != null && stageData.customerUniqueIDList.Contains(prefab.GetComponent<Customer>().customerID);
     }
 
-    bool IsStageIngredient(IngredientModel x)
+    bool IsStageIngredient(IngredientModel ingredient)
     {
         // Consumable ingredients are never placed on the board.
-        return x.type != IngredientModel.IngredientType.CONSUMABLE && stageData.ingredientDataList.Contains(x.ingName);
+        return ingredient.type != IngredientModel.IngredientType.CONSUMABLE && stageData.ingredientDataList.Contains(ingredient.ingName);
     }
 
     public void RestartGame()
@@ -881,7 +880,7 @@ public class GameController : MonoBehaviour
                     {
                         PausePanel.SetActive(false);
                         Time.timeScale = 1;
-                        gameplayState = this.currentState;
+                        gameplayState = this.stateBeforePause;
                         AdsManager.Instance.HideBannerAds();
                         isPause = false;
                         WindowManager.Instance.RemoveWindow(PausePanel.GetComponent< WindowElement>());
@@ -891,7 +890,7 @@ public class GameController : MonoBehaviour
             // Time stops and the current state is saved. The state is then forced to START so
             // Update and TapIngredient do nothing while paused.
             Time.timeScale = 0;
-            currentState = gameplayState;
+            stateBeforePause = gameplayState;
             //Audio
             TheSoundManager.Instance.BGM.Stop();
             TheSoundManager.Instance.BoosterBGM.Stop();
@@ -922,7 +921,7 @@ public class GameController : MonoBehaviour
 
             });
             Time.timeScale = 1;
-            gameplayState = this.currentState;
+            gameplayState = this.stateBeforePause;
             AdsManager.Instance.HideBannerAds();
             isPause = false;
             // Clears the close action set on pause so it cannot run a second resume.
@@ -992,8 +991,8 @@ public class GameController : MonoBehaviour
     IEnumerator DecideMenu(Customer tempCust)
     {
         //set delay time
-        float delayDuration = UnityEngine.Random.Range(minThinkingTime, maxThinkingTime) / 100;
-        float delayTime = delayDuration * tempCust.patience;
+        float delayFraction = UnityEngine.Random.Range(minThinkingTime, maxThinkingTime) / 100;
+        float delayTime = delayFraction * tempCust.patience;
         while (true)
         {
             // Searches the scene for boosters on every one-second tick.

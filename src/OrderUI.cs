@@ -62,13 +62,13 @@ public class OrderUI : MonoBehaviour
             // At zero or below the gauge is left untouched, so it keeps its last fill and colour.
             if(customer.patienceTime > 0)
             {
-                // Fraction of patience left, 0..1. With patience 30 and patienceTime 12, i = 0.4,
+                // Fraction of patience left, 0..1. With patience 30 and patienceTime 12 it is 0.4,
                 // the yellow band.
-                float i = customer.patienceTime/customer.patience;
-                gaugeImage.fillAmount = i;
+                float patienceFraction = customer.patienceTime/customer.patience;
+                gaugeImage.fillAmount = patienceFraction;
                 // Bands: above 2/3 green, 0.375 to 2/3 yellow, 0.2 to 0.375 orange, below 0.2 red.
                 // A value exactly on a boundary matches no band for that frame.
-                if(i > 0.6666667f && wrong == false && green == false)
+                if(patienceFraction > 0.6666667f && wrong == false && green == false)
                 {
                     green = true;
                     faceIcon.sprite = customer.faceSprites[0];
@@ -77,7 +77,7 @@ public class OrderUI : MonoBehaviour
                     customer.gameObject.GetComponent<SpriteRenderer>().sprite = customer.custSprites[0];
                     Debug.Log("Green");
                 }
-                else if(i > 0.375f && i < 0.6666667f && wrong == false && yellow == false)
+                else if(patienceFraction > 0.375f && patienceFraction < 0.6666667f && wrong == false && yellow == false)
                 {
                     yellow = true;
                     faceIcon.sprite = customer.faceSprites[1];
@@ -85,7 +85,7 @@ public class OrderUI : MonoBehaviour
 
                     customer.gameObject.GetComponent<SpriteRenderer>().sprite = customer.custSprites[1];
                 }
-                else if(i > 0.2f && i < 0.375f && wrong == false && orange == false)
+                else if(patienceFraction > 0.2f && patienceFraction < 0.375f && wrong == false && orange == false)
                 {
                     orange = true;
                     faceIcon.sprite = customer.faceSprites[2];
@@ -93,7 +93,7 @@ public class OrderUI : MonoBehaviour
 
                     customer.gameObject.GetComponent<SpriteRenderer>().sprite = customer.custSprites[2];
                 }
-                else if(i < 0.2f && wrong == false && red == false)
+                else if(patienceFraction < 0.2f && wrong == false && red == false)
                 {
                     red = true;
                     faceIcon.sprite = customer.faceSprites[3];
@@ -124,8 +124,8 @@ public class OrderUI : MonoBehaviour
     {
         if(customer!=null)
         {
-            float i = customer.patienceTime/customer.patience;
-            if(i > 0.6666667f && wrong == false)
+            float patienceFraction = customer.patienceTime/customer.patience;
+            if(patienceFraction > 0.6666667f && wrong == false)
             {
                 faceIcon.sprite = customer.faceSprites[0];
                 gaugeImage.color = new Color32(0,255,0,255);
@@ -133,21 +133,21 @@ public class OrderUI : MonoBehaviour
                 customer.gameObject.GetComponent<SpriteRenderer>().sprite = customer.custSprites[0];
                 Debug.Log("Green");
             }
-            else if(i > 0.375f && i < 0.6666667f && wrong == false)
+            else if(patienceFraction > 0.375f && patienceFraction < 0.6666667f && wrong == false)
             {
                 faceIcon.sprite = customer.faceSprites[1];
                 gaugeImage.color = new Color(1f, 0.96f, 0f);
 
                 customer.gameObject.GetComponent<SpriteRenderer>().sprite = customer.custSprites[1];
             }
-            else if(i > 0.2f && i < 0.375f && wrong == false)
+            else if(patienceFraction > 0.2f && patienceFraction < 0.375f && wrong == false)
             {
                 faceIcon.sprite = customer.faceSprites[2];
                 gaugeImage.color = new Color(1f, 0.43f, 0f);
 
                 customer.gameObject.GetComponent<SpriteRenderer>().sprite = customer.custSprites[2];
             }
-            else if(i < 0.2f && wrong == false)
+            else if(patienceFraction < 0.2f && wrong == false)
             {
                 faceIcon.sprite = customer.faceSprites[3];
                 gaugeImage.color = new Color32(255,0,0,255);
@@ -196,16 +196,16 @@ public class OrderUI : MonoBehaviour
             wrong = true;
             // Band is captured now so the matching face can be restored after the flash.
             int spriteIndex = 0;
-            float i = customer.patienceTime/customer.patience;
-            if(i > 0.6666667f)
+            float patienceFraction = customer.patienceTime/customer.patience;
+            if(patienceFraction > 0.6666667f)
             {
                 spriteIndex = 0;
             }
-            else if(i > 0.375f && i < 0.6666667f)
+            else if(patienceFraction > 0.375f && patienceFraction < 0.6666667f)
             {
                 spriteIndex = 1;
             }
-            else if(i > 0.2f && i < 0.375f)
+            else if(patienceFraction > 0.2f && patienceFraction < 0.375f)
             {
                 spriteIndex = 2;
             }
@@ -250,8 +250,8 @@ public class OrderUI : MonoBehaviour
                 satisfactionGauge.gameObject.SetActive(true);
             }
             // Satisfaction is scaled against 6, so a value of 3 fills half the gauge.
-            float i = customer.GetSatisfaction()/6.0f;
-            satisfactionGauge.fillAmount = i;
+            float satisfactionFraction = customer.GetSatisfaction()/6.0f;
+            satisfactionGauge.fillAmount = satisfactionFraction;
         }
         else
         {

@@ -213,19 +213,20 @@ public class UIController : MonoBehaviour
         float delay = 0;
         if (hasServed)
         {
-            RectTransform target = orderHolder[lastIndex].GetComponent<RectTransform>();
-            RectTransform initiator = GameObject.Find("Progress Bar").GetComponent<RectTransform>();
+            RectTransform orderSlot = orderHolder[lastIndex].GetComponent<RectTransform>();
+            RectTransform progressBar = GameObject.Find("Progress Bar").GetComponent<RectTransform>();
             delay = 0.2f;
-            GameController.Instance.particleController.PlayUIParticleMove("UIParticle - Coin", target.position, initiator.position, true, delay - 0.2f);
+            GameController.Instance.particleController.PlayUIParticleMove("UIParticle - Coin", orderSlot.position, progressBar.position, true, delay - 0.2f);
 
         }
 
         LeanTween.delayedCall(delay, () =>
         {
-            // x ends one past the last slot refilled, and slots from x on are emptied. With 4
-            // slots, 2 customers and lastIndex 1, slot 1 is refilled, x becomes 2 and slots 2–3
-            // are cleared. Slots before lastIndex are not touched.
-            int x = lastIndex;
+            // firstEmptySlot ends one past the last slot refilled, and slots from there on are
+            // emptied. With 4 slots, 2 customers and lastIndex 1, slot 1 is refilled,
+            // firstEmptySlot becomes 2 and slots 2–3 are cleared. Slots before lastIndex are not
+            // touched.
+            int firstEmptySlot = lastIndex;
 
             for (int i = lastIndex; i < GameController.Instance.currentCustomerList.Count; i++)
             {
@@ -234,7 +235,7 @@ public class UIController : MonoBehaviour
                     Customer newCust = GameController.Instance.currentCustomerList[i].GetComponent<Customer>();
                     orderHolder[i].GetComponent<OrderUI>().RenewCustomer(newCust);
                     orderHolder[i].transform.Find("Customer Icon").GetComponent<Button>().interactable = true;
-                    x++;
+                    firstEmptySlot++;
                 }
             }
 
@@ -242,7 +243,7 @@ public class UIController : MonoBehaviour
             // customer and a disabled icon button.
             if (orderHolder.Count > GameController.Instance.currentCustomerList.Count)
             {
-                for (int i = x; i < orderHolder.Count; i++)
+                for (int i = firstEmptySlot; i < orderHolder.Count; i++)
                 {
                     orderHolder[i].GetComponent<OrderUI>().RenewCustomer(null);
                     orderHolder[i].transform.Find("Customer Icon").GetComponent<Button>().interactable = false;
