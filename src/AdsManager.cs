@@ -128,27 +128,27 @@ public class AdsManager : MonoBehaviour
                 float targetRatio = 9.0f / 16;
                 // Screen aspect divided by 9:16; below 1 the screen is taller than target and gets
                 // bars top and bottom.
-                float magicRatio = screenRatio / targetRatio;
+                float scaleheight = screenRatio / targetRatio;
 
                 Camera _camera = Camera.main;
-                if (magicRatio < 1)
+                if (scaleheight < 1)
                 {
                     Rect rect = _camera.rect;
                     rect.width = 1f;
-                    rect.height = magicRatio;
+                    rect.height = scaleheight;
                     rect.x = 0;
-                    // Centres vertically, e.g. a 1080x2400 screen gives magicRatio 0.8, height
+                    // Centres vertically, e.g. a 1080x2400 screen gives scaleheight 0.8, height
                     // 0.8, y 0.1.
-                    rect.y = (1f - magicRatio) / 2.0f;
+                    rect.y = (1f - scaleheight) / 2.0f;
                     _camera.rect = rect;
                 }
                 else
                 {
-                    float scalewidth = 1f / magicRatio;
+                    float scalewidth = 1f / scaleheight;
                     Rect rect = _camera.rect;
                     rect.width = scalewidth;
                     rect.height = 1;
-                    // Centres horizontally, e.g. 1200x1600 gives magicRatio 1.333, width 0.75, x
+                    // Centres horizontally, e.g. 1200x1600 gives scaleheight 1.333, width 0.75, x
                     // 0.125.
                     rect.x = (1f - scalewidth) / 2.0f;
                     rect.y = 0;
@@ -205,14 +205,14 @@ public class AdsManager : MonoBehaviour
 
         // Share of the screen height left above the banner, e.g. 2000 px with a 150 px banner
         // gives 0.925.
-        float _magicRatio = screenRatio / _pixelAspect;
+        float viewportHeight = screenRatio / _pixelAspect;
 
-        if (_magicRatio < 1)
+        if (viewportHeight < 1)
         {
             Rect rect = _camera.rect;
-            rect.height = _magicRatio;
+            rect.height = viewportHeight;
             // Anchors the viewport to the top so the banner's strip at the bottom stays clear.
-            rect.y = (1) - _magicRatio;
+            rect.y = (1) - viewportHeight;
             _camera.rect = rect;
         }
     }

@@ -62,20 +62,18 @@ public class AssetLoader : MonoBehaviour
         }
 
         
-         AssetBundleManifest mfst =await  myLoadedassetBundleManifest.LoadAssetAsync<AssetBundleManifest>("AssetBundleManifest") as AssetBundleManifest;
-
-        var depManifest =mfst;
+         AssetBundleManifest manifest =await  myLoadedassetBundleManifest.LoadAssetAsync<AssetBundleManifest>("AssetBundleManifest") as AssetBundleManifest;
 
          // Gives direct and indirect dependencies; it is empty when the bundle has none.
-         string[] dependencies = depManifest.GetAllDependencies(bundleName);
+         string[] dependencies = manifest.GetAllDependencies(bundleName);
 
         foreach (string dependency in dependencies)
         {
 
             // Loading a bundle file that is already loaded fails, so loaded ones are reused.
-            bool anyBundle = loadedAssetBundles.Any(bundle => bundle.name==  dependency);
+            bool isDependencyLoaded = loadedAssetBundles.Any(bundle => bundle.name==  dependency);
 
-            if(!anyBundle)
+            if(!isDependencyLoaded)
             {
                 AssetBundle loadedBundle = await AssetBundle.LoadFromFileAsync(Path.Combine(folderPath, dependency));
                 allDependencies.Add(loadedBundle);
@@ -128,11 +126,9 @@ public class AssetLoader : MonoBehaviour
 
         // load the manifest, or reuse it when an earlier load left it loaded
         AssetBundle myLoadedassetBundleManifest = AssetBundle.GetAllLoadedAssetBundles().FirstOrDefault(x => x.name == bundleManifestPath) ?? await AssetBundle.LoadFromFileAsync(Path.Combine(folderPath, bundleManifestPath));
-        AssetBundleManifest mfst = await myLoadedassetBundleManifest.LoadAssetAsync<AssetBundleManifest>("AssetBundleManifest") as AssetBundleManifest;
+        AssetBundleManifest manifest = await myLoadedassetBundleManifest.LoadAssetAsync<AssetBundleManifest>("AssetBundleManifest") as AssetBundleManifest;
 
-        var depManifest = mfst;
-
-        string[] dependencies = depManifest.GetAllDependencies(bundleName);
+        string[] dependencies = manifest.GetAllDependencies(bundleName);
 
         foreach (string dependency in dependencies)
         {
@@ -151,9 +147,7 @@ public class AssetLoader : MonoBehaviour
 
         myLoadedAssetBundle.Unload(false);
 
-        GameObject go = myLoadedAsset as GameObject;
-
-        return go;
+        return myLoadedAsset as GameObject;
     }
 
     public static GameObject LoadAssetGameObject(string bundleName, string assetName)
@@ -181,9 +175,7 @@ public class AssetLoader : MonoBehaviour
         // The instance is named "From Loader(Clone)".
         myLoadedAsset.name = "From Loader";
 
-        GameObject go = UnityEngine.Object.Instantiate(myLoadedAsset) as GameObject;
-
-        return go;
+        return UnityEngine.Object.Instantiate(myLoadedAsset) as GameObject;
     }
 
     /// <summary>
@@ -204,14 +196,12 @@ public class AssetLoader : MonoBehaviour
 
         // load the manifest, or reuse it when an earlier load left it loaded
         AssetBundle myLoadedassetBundleManifest = AssetBundle.GetAllLoadedAssetBundles().FirstOrDefault(x => x.name == bundleManifestPath) ?? await AssetBundle.LoadFromFileAsync(Path.Combine(folderPath, bundleManifestPath));
-        AssetBundleManifest mfst = await myLoadedassetBundleManifest.LoadAssetAsync<AssetBundleManifest>("AssetBundleManifest") as AssetBundleManifest;
+        AssetBundleManifest manifest = await myLoadedassetBundleManifest.LoadAssetAsync<AssetBundleManifest>("AssetBundleManifest") as AssetBundleManifest;
 
         // Load the asset bundle
         AssetBundle myLoadedAssetBundle = await AssetBundle.LoadFromFileAsync(Path.Combine(folderPath, bundleName));
 
-        var depManifest = mfst;
-
-        string[] dependencies = depManifest.GetAllDependencies(bundleName);
+        string[] dependencies = manifest.GetAllDependencies(bundleName);
 
         foreach (string dependency in dependencies)
         {

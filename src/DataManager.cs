@@ -113,8 +113,8 @@ public class DataManager : MonoBehaviour {
         // The id in PlayerPrefs is what marks a returning user at the next start.
         PlayerPrefs.SetString("uniqueID", "Cas2"); // save unique id in playerprefs as a pointer for next time
 
-        FileInfo fileInfo2 = new FileInfo(Application.persistentDataPath + "/64617461");
-		fileInfo2.Attributes |= FileAttributes.Hidden;
+        FileInfo hiddenFileInfo = new FileInfo(Application.persistentDataPath + "/64617461");
+		hiddenFileInfo.Attributes |= FileAttributes.Hidden;
     }
     public void CreateNewUser(string unique)
     {
@@ -155,8 +155,8 @@ public class DataManager : MonoBehaviour {
 
         PlayerPrefs.SetString("uniqueID", unique); // save unique id in playerprefs as a pointer for next time
 
-        FileInfo fileInfo2 = new FileInfo(Application.persistentDataPath + "/64617461");
-        fileInfo2.Attributes |= FileAttributes.Hidden;
+        FileInfo hiddenFileInfo = new FileInfo(Application.persistentDataPath + "/64617461");
+        hiddenFileInfo.Attributes |= FileAttributes.Hidden;
     }
     public void CreateNewUser(string unique, Action Callback)
     {
@@ -194,8 +194,8 @@ public class DataManager : MonoBehaviour {
 
         PlayerPrefs.SetString("uniqueID", unique); // save unique id in playerprefs as a pointer for next time
 
-        FileInfo fileInfo2 = new FileInfo(Application.persistentDataPath + "/64617461");
-        fileInfo2.Attributes |= FileAttributes.Hidden;
+        FileInfo hiddenFileInfo = new FileInfo(Application.persistentDataPath + "/64617461");
+        hiddenFileInfo.Attributes |= FileAttributes.Hidden;
 
         // Runs only after the file and id are saved; an exception before this skips it.
         Callback.Invoke();
@@ -225,8 +225,8 @@ public class DataManager : MonoBehaviour {
 
         File.WriteAllBytes(filePath, bytes);
 
-        FileInfo fileInfo2 = new FileInfo(Application.persistentDataPath + "/64617461");
-        fileInfo2.Attributes |= FileAttributes.Hidden;
+        FileInfo hiddenFileInfo = new FileInfo(Application.persistentDataPath + "/64617461");
+        hiddenFileInfo.Attributes |= FileAttributes.Hidden;
     }
 
     public void LoadUser()

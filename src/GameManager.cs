@@ -144,9 +144,9 @@ public class GameManager : MonoBehaviour
                         // offer is shown.
                         LeanTween.delayedCall(3.0f, () =>
                         {
-                            HomeManager hm = GameObject.FindObjectOfType<HomeManager>();
-                            if (hm != null)
-                                hm.ShowPremiumOffer();
+                            HomeManager homeManager = GameObject.FindObjectOfType<HomeManager>();
+                            if (homeManager != null)
+                                homeManager.ShowPremiumOffer();
                         });
                     }
                 }

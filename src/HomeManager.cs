@@ -267,9 +267,9 @@ public class HomeManager : MonoBehaviour
             return;
         }
 
-        var openStageList = DataManager.activeUser.OpenStageList.Any(x => x == "Stage" + stage.stageId);
+        var isStageOpen = DataManager.activeUser.OpenStageList.Any(x => x == "Stage" + stage.stageId);
 
-        if (!openStageList && stage.stageId != 0)
+        if (!isStageOpen && stage.stageId != 0)
         {
             ShowOpenStageDetail(stage);
             return;

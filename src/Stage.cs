@@ -17,23 +17,23 @@ public class Stage : MonoBehaviour
         var Found = DataManager.activeUser.stageList.Any(x => x.stageID == stageId);
         if (!Found)
         {
-            StageModel Element = new StageModel();
-            Element.stageID = stageId;
-            Element.highScore = 0;
-            Element.starAmount = 0;
-            DataManager.activeUser.stageList.Add(Element);
+            StageModel newStageModel = new StageModel();
+            newStageModel.stageID = stageId;
+            newStageModel.highScore = 0;
+            newStageModel.starAmount = 0;
+            DataManager.activeUser.stageList.Add(newStageModel);
         }
         else
         {
         }
         StageNumText = GetComponentInChildren<Text>();
-        StageModel SM = DataManager.activeUser.stageList.Select(x => x).Where(x => x.stageID == stageId).FirstOrDefault();
+        StageModel stageModel = DataManager.activeUser.stageList.Select(x => x).Where(x => x.stageID == stageId).FirstOrDefault();
         if (stageId <= DataManager.activeUser.latestUnlockStageID)
         {
             isLock = false;
             // starAmount is used as an index count into Stars, so it must not exceed the number of
             // star objects.
-            for (int i=0; i<SM.starAmount; i++)
+            for (int i=0; i<stageModel.starAmount; i++)
             {
                 Stars[i].SetActive(true);
             }
