@@ -79,14 +79,14 @@ public class AdsBanner : MonoBehaviour
         AndroidJavaObject ca = up.GetStatic<AndroidJavaObject>("currentActivity");
         AndroidJavaObject packageManager = ca.Call<AndroidJavaObject>("getPackageManager");
 
-        AndroidJavaObject launchIntent = packageManager.Call<AndroidJavaObject>("getInstalledPackages", 0);
+        AndroidJavaObject installedPackages = packageManager.Call<AndroidJavaObject>("getInstalledPackages", 0);
 
-        int packageCount = launchIntent.Call<int>("size");
+        int packageCount = installedPackages.Call<int>("size");
 
         for (int i = 0; i < packageCount; i++)
         {
-            AndroidJavaObject s = launchIntent.Call<AndroidJavaObject>("get", i);
-            string packagename = s.Get<string>("packageName");
+            AndroidJavaObject packageInfo = installedPackages.Call<AndroidJavaObject>("get", i);
+            string packagename = packageInfo.Get<string>("packageName");
             // Ordinal exact match, so package names are case-sensitive.
             if (packagename.CompareTo(package) == 0)
                 return true;

@@ -126,9 +126,9 @@ public class AdsBannerManager : MonoBehaviour
                 JObject jsonResult = JObject.Parse(www.text);
                 // Takes the first property of the root object as the array of ad entries; each
                 // entry needs name, package, appUrl, url and banner keys.
-                JToken asset = jsonResult.Values().FirstOrDefault();
+                JToken adEntries = jsonResult.Values().FirstOrDefault();
 
-                foreach (JToken item in asset)
+                foreach (JToken item in adEntries)
                 {
                     GameObject ads = Instantiate(_adsPrefab, transform);
                     AdsBanner adsScript = ads.GetComponent<AdsBanner>();

@@ -74,7 +74,7 @@ public class IceController : MonoBehaviour
             row = 0;
         }
 
-        var icesq = LeanTween.sequence();
+        var iceSequence = LeanTween.sequence();
         for (int i = start; i<end; i++)
         {
             bool currentState = _iceList[i].activeInHierarchy;
@@ -96,7 +96,7 @@ public class IceController : MonoBehaviour
                 var tempIce = _iceList[i];
                 tempIce.transform.localScale = new Vector3(0, 0, 0);
 
-                icesq.append(LeanTween.value(gameObject, (Vector3 val) => {
+                iceSequence.append(LeanTween.value(gameObject, (Vector3 val) => {
                     tempIce.transform.localScale = val;
                 }, new Vector3(0, 0, 0), new Vector3(1, 1, 1), 0.2f).setDelay(count / 4.0f));
                 count++;
@@ -105,7 +105,7 @@ public class IceController : MonoBehaviour
 
         if (anyMatchTutorial == false)
         {
-            icesq.append(()=> {
+            iceSequence.append(()=> {
                 _iceTutorial.gameObject.SetActive(true);
                 _iceTutorial.ShowTutorial(0.5f);
                 DataManager.activeUser.TutorialList.Add("Ice Tutorial");

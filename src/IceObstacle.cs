@@ -9,7 +9,7 @@ public class IceObstacle : MonoBehaviour
 {
     int _maxTap = 2;
     int _tappedCount;
-    IceController _ic;
+    IceController _iceController;
 
     public Sprite IceBlockSprite;
     public Sprite IceCrackedSprite;
@@ -18,7 +18,7 @@ public class IceObstacle : MonoBehaviour
 
     void Awake()
     {
-        _ic = GameObject.FindObjectOfType<IceController>();
+        _iceController = GameObject.FindObjectOfType<IceController>();
     }
 
     /// <summary>
@@ -36,7 +36,7 @@ public class IceObstacle : MonoBehaviour
     void OnDisable()
     {
         _tappedCount = 0;
-        _ic.UpdateActivatedRowList(Row);
+        _iceController.UpdateActivatedRowList(Row);
         EventManager.OnIngClicked -= TapIce;
         Debug.Log("Ice Disable");
     }

@@ -38,10 +38,9 @@ public class InventoryManager : MonoBehaviour
         List<UnityEngine.Object> foundSprite = new List<UnityEngine.Object>();
         List<Sprite> spriteList = new List<Sprite>();
         foundSprite = await AssetLoader.LoadAssetObjectsAsync("sprite-bundle", true);
-        IEnumerable<UnityEngine.Object> temp = foundSprite.Select(x => x);
         // The bundle can hold non-sprite objects; only exact Sprite types are kept for name
         // lookup.
-        spriteList = temp.Where(x => x.GetType() == typeof(Sprite)).Cast<Sprite>().ToList();
+        spriteList = foundSprite.Where(x => x.GetType() == typeof(Sprite)).Cast<Sprite>().ToList();
 
         List<ItemModel> items = DataManager.activeUser.items;
         // Ordering by slotID lets the loop index i stand for a slot ID, so slot IDs are expected
@@ -83,19 +82,19 @@ public class InventoryManager : MonoBehaviour
         // Left null when no loaded sprite matches spriteName.
         itemToAdd.itemSprite = spriteList.Select(x => x).Where(x => x.name == item.spriteName).ToList().FirstOrDefault();
         
-        Slot temp = FindObjectsOfType<Slot>().Select(x => x).Where(x => x.slotID == slotID && x.type == slotType).FirstOrDefault();
+        Slot targetSlot = FindObjectsOfType<Slot>().Select(x => x).Where(x => x.slotID == slotID && x.type == slotType).FirstOrDefault();
         GameObject itemObj = Instantiate(itemPrefab);
         itemObj.GetComponent<ItemData>().item = itemToAdd;
         itemObj.GetComponent<ItemData>().amount = item.amount;
         // Parenting before setting localPosition places the item relative to its slot.
-        itemObj.transform.SetParent(temp.transform);
+        itemObj.transform.SetParent(targetSlot.transform);
         itemObj.GetComponent<RectTransform>().localPosition = new Vector3(1f, 1f, 1f);
         itemObj.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
         itemObj.GetComponent<ItemData>().slotDestination = null;
         // Set here as well as in ItemData.Start so the slot link exists before the item's first
         // frame.
-        itemObj.GetComponent<ItemData>().originalSlot = temp;
-        temp.itemObj = itemObj;
+        itemObj.GetComponent<ItemData>().originalSlot = targetSlot;
+        targetSlot.itemObj = itemObj;
     }
     void LoadItem()
     {
@@ -106,27 +105,27 @@ public class InventoryManager : MonoBehaviour
     /// </summary>
     private void OnApplicationQuit()
     {
-        List<Slot> temp = FindObjectsOfType<Slot>().Select(x => x).Where(x => x.itemObj != null).ToList();
+        List<Slot> occupiedSlots = FindObjectsOfType<Slot>().Select(x => x).Where(x => x.itemObj != null).ToList();
         // Cleared first so each occupied slot is written once and emptied slots drop out.
         DataManager.activeUser.items.Clear();
         Debug.Log("clear");
 
-        for (int i = 0; i < temp.Count; i++)
+        for (int i = 0; i < occupiedSlots.Count; i++)
         {
-            if (temp[i].itemObj != null)
+            if (occupiedSlots[i].itemObj != null)
             {
-                Item item = temp[i].itemObj.GetComponent<ItemData>().item;
+                Item item = occupiedSlots[i].itemObj.GetComponent<ItemData>().item;
                 ItemModel itemToAdd = new ItemModel();
                 itemToAdd.id = item.id;
                 itemToAdd.itemName = item.itemName;
                 itemToAdd.price = item.price;
                 itemToAdd.premiumPrice = item.premiumPrice;
                 itemToAdd.description = item.description;
-                itemToAdd.amount = temp[i].itemObj.GetComponent<ItemData>().amount;
+                itemToAdd.amount = occupiedSlots[i].itemObj.GetComponent<ItemData>().amount;
                 // An item loaded with no matching sprite has none here and is saved without a name.
                 itemToAdd.spriteName = item.itemSprite != null ? item.itemSprite.name : null;
-                itemToAdd.slotID = temp[i].slotID;
-                itemToAdd.slotType = temp[i].type;
+                itemToAdd.slotID = occupiedSlots[i].slotID;
+                itemToAdd.slotType = occupiedSlots[i].type;
 
                 DataManager.activeUser.items.Add(itemToAdd);
             }

@@ -17,7 +17,7 @@ public class ItemData : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
     Vector3 rectPosition;
     Vector2 offset;
     Text amountText;
-    Image itemSprite;
+    Image itemImage;
     List<RaycastResult> raycastResults = new List<RaycastResult>();
     private void OnEnable()
     {
@@ -28,8 +28,8 @@ public class ItemData : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
     private void Start()
     {
         amountText.text = amount.ToString();
-        itemSprite = GetComponent<Image>();
-        itemSprite.sprite = item.itemSprite;
+        itemImage = GetComponent<Image>();
+        itemImage.sprite = item.itemSprite;
         // Overrides the slot given at creation with whatever slot the item is parented to.
         originalSlot = transform.parent.GetComponent<Slot>();
     }
@@ -54,18 +54,18 @@ public class ItemData : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
     public void OnDrag(PointerEventData eventData)
     {
         transform.position = eventData.position - offset;
-        Slot temp = null;
+        Slot hitSlot = null;
         EventSystem.current.RaycastAll(eventData, raycastResults);
         for(int i = 0; i < raycastResults.Count; i++)
         {
-            temp = raycastResults[i].gameObject.GetComponent<Slot>();
-            if(temp != null)
+            hitSlot = raycastResults[i].gameObject.GetComponent<Slot>();
+            if(hitSlot != null)
             {
                 break;
             }
         }
         // Dropping outside any slot sends the item back to its start slot.
-        slotDestination = temp != null ? temp : originalSlot;
+        slotDestination = hitSlot != null ? hitSlot : originalSlot;
     }
 
     public void OnEndDrag(PointerEventData eventData)

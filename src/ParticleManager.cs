@@ -60,16 +60,16 @@ public class ParticleManager : MonoBehaviour
         // The 0.2 z offset is applied to every spawned position here and in PlayParticleAt.
         Vector3 particleZPos = new Vector3(pos.x, pos.y, pos.z + 0.2f);
 
-        GameObject temp = LeanPool.Spawn(targetParticle, targetParticle.transform.position, targetParticle.transform.rotation);
-        temp.transform.position = particleZPos;
+        GameObject spawnedParticle = LeanPool.Spawn(targetParticle, targetParticle.transform.position, targetParticle.transform.rotation);
+        spawnedParticle.transform.position = particleZPos;
 
-        temp.GetComponent<ParticleSystem>().Play();
+        spawnedParticle.GetComponent<ParticleSystem>().Play();
 
         float duration = targetParticle.GetComponent<ParticleSystem>().main.duration + targetParticle.GetComponent<ParticleSystem>().main.startLifetime.constant;
 
         LeanTween.delayedCall(duration, () =>
          {
-             LeanPool.Despawn(temp);
+             LeanPool.Despawn(spawnedParticle);
          });
     }
 
@@ -129,8 +129,8 @@ public class ParticleManager : MonoBehaviour
         if (changeToWorldSpace)
         {
             // Converts a screen position to world and adds 1 to z.
-            var temp = Camera.main.ScreenToWorldPoint(pos);
-            pos = new Vector3(temp.x, temp.y, temp.z + 1.0f);
+            var worldPos = Camera.main.ScreenToWorldPoint(pos);
+            pos = new Vector3(worldPos.x, worldPos.y, worldPos.z + 1.0f);
         }
 
         pos = new Vector3(pos.x, pos.y, pos.z + 0.2f);

@@ -16,12 +16,12 @@ public class PlayerPosition : MonoBehaviour
     {
         _mapCamera = Camera.main.GetComponent<MapCamera>();
         stages = GetComponentsInChildren<Stage>().ToList();
-        var latestStageId = DataManager.activeUser.latestPlayerPosStageID;
+        var playerPosStageID = DataManager.activeUser.latestPlayerPosStageID;
         var lastUnlockStageID = DataManager.activeUser.latestUnlockStageID;
         var finalStageID = DataManager.activeUser.finalStageID;
         // Walk only when the stored position is behind the newest unlock and not already at the
         // final stage.
-        if (latestStageId < lastUnlockStageID && latestStageId < finalStageID)
+        if (playerPosStageID < lastUnlockStageID && playerPosStageID < finalStageID)
         {
             // Parent first to the previous stage so the walk starts there; FirstOrDefault throws
             // if the stage id is missing.
@@ -34,18 +34,18 @@ public class PlayerPosition : MonoBehaviour
             playerPos = Player.transform.localPosition;
             // Child to the new stage keeps its world position, so tweening local position back to
             // playerPos moves it from old stage to new.
-            Vector3 posParMap = Player.transform.position;
+            Vector3 playerWorldPos = Player.transform.position;
             Player.transform.SetParent(targetStage.transform);
 
             Vector3 playerDest = new Vector3(targetStage.transform.position.x + 1.5f, targetStage.transform.position.y, transform.position.z);
             // Player and camera both move after 2.2 s over 3 s.
             LeanTween.value(gameObject, val => Player.transform.localPosition = val, Player.transform.localPosition, playerPos, 3.0f).setDelay(2.2f).setEaseInBounce();
-            LeanTween.value(gameObject, val => _mapCamera.SetPosition(val), posParMap, playerDest, 3.0f).setDelay(2.2f);
+            LeanTween.value(gameObject, val => _mapCamera.SetPosition(val), playerWorldPos, playerDest, 3.0f).setDelay(2.2f);
 
             // Saving the position makes the walk happen only once per unlock.
-            latestStageId = lastUnlockStageID;
+            playerPosStageID = lastUnlockStageID;
             DataManager.activeUser.latestUnlockStageID = lastUnlockStageID;
-            DataManager.activeUser.latestPlayerPosStageID = latestStageId;
+            DataManager.activeUser.latestPlayerPosStageID = playerPosStageID;
         }
         else
         {

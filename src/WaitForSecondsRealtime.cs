@@ -2,20 +2,20 @@ using UnityEngine;
 
 public class WaitForSecondsRealtime : CustomYieldInstruction
 {
-    private float waitTime;
+    private float waitUntilTime;
 
     public WaitForSecondsRealtime(float time)
     {
         // The deadline is fixed at construction on the unscaled clock, so it still elapses while
         // Time.timeScale is 0.
-        waitTime = Time.realtimeSinceStartup + time;
+        waitUntilTime = Time.realtimeSinceStartup + time;
     }
 
     public override bool keepWaiting
     {
         get
         {
-            return Time.realtimeSinceStartup < waitTime;
+            return Time.realtimeSinceStartup < waitUntilTime;
         }
     }
 }

@@ -11,19 +11,19 @@ namespace Assets.USecurity {
         public static string Encode(string value) {
             var result = Base64.Encode(value);
             var chars = result.ToCharArray();
-            Reverse(chars);
+            SwapPairs(chars);
             return new string(chars);
         }
         public static string Decode(string value) {
             var chars = value.ToCharArray();
-            Reverse(chars);
+            SwapPairs(chars);
             return Base64.Decode(new string(chars));
         }
         /// <summary>
         /// Swaps each adjacent pair in place. An odd trailing char stays where it is, so "abcde"
         /// becomes "badce".
         /// </summary>
-        private static void Reverse(IList<Char> chars) {
+        private static void SwapPairs(IList<Char> chars) {
             for (var i = 1; i < chars.Count; i += 2) {
                 var c = chars[i];
                 chars[i] = chars[i - 1];
