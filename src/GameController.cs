@@ -330,7 +330,7 @@ public class GameController : MonoBehaviour
         cart.GetComponent<SpriteRenderer>().sprite = cartSprite;
         cart.transform.Find("Wheel").GetComponent<SpriteRenderer>().sprite = wheelSprite;
         gameplayArea = LeanPool.Spawn(gameplayArea, gameplayArea.transform.position, Quaternion.identity);
-        customerList = prefabs.Select(x => x).Select(x => x).Where(IsStageCustomer).ToList();
+        customerList = prefabs.Select(x => x).Where(IsStageCustomer).ToList();
         var tempIngredientList = new List<IngredientModel>();
         tempIngredientList = prefabsObjList.Select(x => x).Where(x => x.GetType() == typeof(IngredientModel)).Cast<IngredientModel>().ToList();
         ingredientDataList = tempIngredientList.Select(x => x).Where(IsStageIngredient).ToList();
